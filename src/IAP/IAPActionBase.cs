@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace IAP {
+	public class IAPActionBase : MonoBehaviour {
+		public virtual void Execute(StoreItem item) {
+
+		}
+	}
+}

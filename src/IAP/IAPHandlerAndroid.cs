@@ -1,0 +1,5 @@
+namespace IAP {
+	public class IAPHandlerAndroid : IAPHandlerBase {
+
+	}
+}

@@ -1,0 +1,48 @@
+using UnityEngine;
+using System;
+
+public class NotificationManager : MonoBehaviour {
+
+	private const string NotificationCaption = "Princess Ice Castle";
+	private const string NotificationText = "Energy refilled, you can continue your quest!";
+
+	public void ScheduleEnergyNotification(DateTime when)
+	{
+	}
+
+	public void ClearAllNotifications()
+	{
+	}
+
+	void OnApplicationQuit()
+	{
+		SetupEnergyNotification();
+	}
+
+	void OnApplicationPause(bool paused)
+	{
+		if(paused)
+		{
+			SetupEnergyNotification();
+
+		}else
+		{
+			ClearAllNotifications();
+		}
+	}
+
+	void SetupEnergyNotification()
+	{
+		var gameManager = GameRoot.Game;
+
+		if(gameManager.energy >= 1f)
+		{
+			return;
+		}
+
+		var secsToRecharge = (1f - gameManager.energy) / 0.016666668f;
+
+		Debug.Log("NotificationManager > energy low, schedule notification in " + secsToRecharge + " secs");
+		ScheduleEnergyNotification(DateTime.Now.AddSeconds(secsToRecharge));
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class RandomizeMesh : MonoBehaviour 
+{
+	public Mesh[] meshes;
+	
+	void OnEnable () 
+	{
+		MeshFilter mf = GetComponent<MeshFilter>();
+		// The object must have a MeshFilter; without one, nothing changes.
+		if(mf != null)
+			mf.sharedMesh = meshes[Random.Range(1, meshes.Length)];
+	}
+}

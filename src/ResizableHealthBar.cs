@@ -1,0 +1,41 @@
+using UnityEngine;
+
+public class ResizableHealthBar : MonoBehaviour {
+	public UISprite healthBar;
+	public int sizePerHeart = 10;
+	
+	void OnEnable () {
+		if (GameRoot.instance == null) {
+			// occurs sometimes on iOS, gamemanager doesn't exist yet
+			return;
+		}
+		
+		GameRoot.Game.onPlayerAbilitiesChanged += HandleonPlayerAbilitiesChanged;
+		
+		this.UpdateBar();
+	}
+
+	void OnDisable () {
+		if (GameRoot.instance == null) {
+			// occurs sometimes on iOS, gamemanager doesn't exist yet
+			return;
+		}
+		
+		GameRoot.Game.onPlayerAbilitiesChanged -= HandleonPlayerAbilitiesChanged;
+	}
+
+	void HandleonPlayerAbilitiesChanged (GameManager.PlayerAbilities ability)
+	{
+		this.UpdateBar();
+	}
+	
+	void UpdateBar() {
+		float newArea = GameRoot.Game.CalculatePlayerMaxHealth();
+		
+		Debug.Log("ResizableHealthBar > update with " + newArea + " hearts, total size: " + Mathf.RoundToInt(newArea * sizePerHeart) + "px"); 
+		
+		// Width is maximum health times sizePerHeart. For example, 3.5 hearts at 10 px gives 35 px
+		// past the left anchor.
+		healthBar.rightAnchor.absolute = healthBar.leftAnchor.absolute + Mathf.RoundToInt(newArea * sizePerHeart);
+	}
+}
