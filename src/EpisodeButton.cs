@@ -19,7 +19,7 @@ public class EpisodeButton : MonoBehaviour {
 		UnlockedState();
 		ProcessStats();
 		
-		if (this.unlockingAbility != GameManager.PlayerAbilities.None && !GameRoot.Game.HasPlayerAbility(this.unlockingAbility)) {
+		if (this.unlockingAbility != GameManager.PlayerAbilities.Nothing && !GameRoot.Game.HasPlayerAbility(this.unlockingAbility)) {
 			LockedState();	
 		}
 		else if (storeItem != null && !storeItem.isBought) {

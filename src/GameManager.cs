@@ -76,7 +76,8 @@ public class GameManager : MonoBehaviour
 		Mission43 = 21,
 		Mission44 = 22,
 		Mission45 = 23,
-		Mission46 = 24
+		Mission46 = 24,
+		KeepWalking = 25
 	}
 
 	public enum DamageType

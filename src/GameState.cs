@@ -205,7 +205,7 @@ public class GameState : StateBase
 
         // Only ActiveMissions missions hook task events; ClearMission unhooks under the same test,
         // so the two checks must stay matching.
-        if (GameRoot.Game.currentMission.missionType == Mission.MissionType.ActiveMissions)
+        if (GameRoot.Game.currentMission.missionType == Mission.MissionType.Regular)
         {
             foreach (Task task in GameRoot.Game.currentMission.tasks)
             {
@@ -283,7 +283,7 @@ public class GameState : StateBase
 
         GameRoot.Ads.ShowMissionEndAds();
 
-		if(endType == GameManager.EndGameType.Complete || endType == GameManager.EndGameType.Die)
+		if(endType == GameManager.EndGameType.Win || endType == GameManager.EndGameType.Die)
 		{
 			player.CelebrateGameEnd();
 
@@ -312,7 +312,7 @@ public class GameState : StateBase
         hudScreen.SetActive(true);
         controlsGroup.gameObject.SetActive(true);
         Mission.MissionType type = GameRoot.Game.currentMission.missionType;
-        if (type == Mission.MissionType.ActiveMissions)
+        if (type == Mission.MissionType.Regular)
         {
             if (taskProgressUI != null)
                 taskProgressUI.Hide();
@@ -367,7 +367,7 @@ public class GameState : StateBase
     {
         Debug.Log("GameState > clear mission");
 
-        if (GameRoot.Game.currentMission.missionType == Mission.MissionType.ActiveMissions)
+        if (GameRoot.Game.currentMission.missionType == Mission.MissionType.Regular)
         {
             foreach (Task t in GameRoot.Game.currentMission.tasks)
             {
@@ -471,7 +471,7 @@ public class GameState : StateBase
         ClearMission();
 
         GameManager.MissionKeys nextMission = GameRoot.Game.GetNextMission();
-        if (nextMission != GameManager.MissionKeys.Empty)
+        if (nextMission != GameManager.MissionKeys.None)
         {
             GameRoot.Game.SelectMission(nextMission);
             GameRoot.Game.LoadGameLevel();

@@ -146,7 +146,7 @@ public class Mission : MonoBehaviour {
 			}
 		}
 
-        if(requiredAbility != GameManager.PlayerAbilities.None)
+        if(requiredAbility != GameManager.PlayerAbilities.Nothing)
         {
             if(GameRoot.Game.HasPlayerAbility(requiredAbility))
             {

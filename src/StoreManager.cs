@@ -40,7 +40,7 @@ public class StoreManager : MonoBehaviour
                 item.Reset();
             }else if(PlayerPrefs.GetInt("StoreHelper_" + item.itemId) == 1 || buyAllIAP)
             {
-                if(item.itemType == StoreItem.ItemType.NonConsumable)
+                if(item.itemType == StoreItem.ItemType.OneTime)
                 {
                     ProcessPurchase(item.itemId);
                 }

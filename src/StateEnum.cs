@@ -1,0 +1,10 @@
+/// <summary>
+/// ENUM : StateEnum
+/// PURPOSE : The application states, one for each StateBase subclass.
+/// </summary>
+
+public enum StateEnum
+{
+	Menu,
+	Game,
+}
