@@ -5,6 +5,9 @@ namespace Example
 {
 	public static class Build
 	{
+		/// <summary>The layers the levels use: NGUI's UI layer, the ground, and pickups the player's activator looks for.</summary>
+		public const int UILayer = 5, GroundLayer = 8, PickupLayer = 9;
+
 		public static GameObject Obj(string name, Transform parent = null)
 		{
 			var go = new GameObject(name);
@@ -75,6 +78,31 @@ namespace Example
 		public static AudioClip Clip(string name, float length = 1f)
 		{
 			return AudioClip.Create(name, length);
+		}
+
+		/// <summary>Sets a serialized field by name, as a scene file does for protected and private ones.</summary>
+		public static void Field(Component target, string field, object value)
+		{
+			const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+			for (var t = target.GetType(); t != null; t = t.BaseType)
+			{
+				var f = t.GetField(field, flags | System.Reflection.BindingFlags.DeclaredOnly);
+				if (f != null) { f.SetValue(target, value); return; }
+			}
+			throw new System.ArgumentException(target.GetType().Name + " has no field " + field);
+		}
+
+		public static AnimationClip Anim(string name, float length)
+		{
+			return new AnimationClip { name = name, length = length };
+		}
+
+		/// <summary>A visible world object: a renderer with its material, at a local position.</summary>
+		public static GameObject Shape(string name, Transform parent, Vector3 localPosition, string material)
+		{
+			var go = Obj(name, parent, localPosition);
+			go.AddComponent<MeshRenderer>().sharedMaterial = new Material(material);
+			return go;
 		}
 
 		public static T Box<T>(GameObject go, Vector3 size) where T : Collider

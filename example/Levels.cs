@@ -10,6 +10,8 @@ namespace Example
 		/// <summary>A fresh player: registers the levels and loads level 0, as the app's launch does.</summary>
 		public static void Start()
 		{
+			System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+			System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 			Engine.Reset();
 			Engine.RegisterLevel(Boot, "Boot", BuildBoot);
 			Engine.RegisterLevel(Menu, "Menu", BuildMenu);

@@ -37,6 +37,8 @@ namespace Example
 			var episodes = state.episodeSelectScreen.transform;
 			var map1 = Build.Button("Map1Button", episodes, state, "OnEpisodeSelect").gameObject.AddComponent<EpisodeButton>();
 			map1.linkedMapType = GameManager.MapType.Map1_Bush;
+			// The map is selected before the level select reads it (the button's own OnClick comes after its delegates).
+			map1.GetComponent<UIButton>().onClick.Insert(0, new EventDelegate(map1, "OnClick"));
 			map1.scoreLabel = Build.Label("Map1Score", map1.transform);
 			map1.starLabel = Build.Label("Map1Stars", map1.transform);
 			map1.gameCenterPlaceLabel = Build.Label("Map1Rank", map1.transform);

@@ -8,10 +8,12 @@ public class NotificationManager : MonoBehaviour {
 
 	public void ScheduleEnergyNotification(DateTime when)
 	{
+		LocalNotifications.Schedule(NotificationCaption, NotificationText, when);
 	}
 
 	public void ClearAllNotifications()
 	{
+		LocalNotifications.ClearAll();
 	}
 
 	void OnApplicationQuit()

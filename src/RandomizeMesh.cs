@@ -9,6 +9,6 @@ public class RandomizeMesh : MonoBehaviour
 		MeshFilter mf = GetComponent<MeshFilter>();
 		// The object must have a MeshFilter; without one, nothing changes.
 		if(mf != null)
-			mf.sharedMesh = meshes[Random.Range(1, meshes.Length)];
+			mf.sharedMesh = meshes[Random.Range(0, meshes.Length)];
 	}
 }

@@ -64,6 +64,10 @@ public class StoreItemTrial : StoreItem
 
 	public void Update()
 	{
+		if (this.activatedTrial && !this.trialComplete && this.trialTimeLeft <= 0f)
+		{
+			this.CompleteTrial();
+		}
 	}
 
 	private void CompleteTrial()

@@ -55,6 +55,10 @@ public class StoreManager : MonoBehaviour
 		{
 			iapHandler = new IAP.IAPHandlerDebug();
 		}
+		else if (Application.platform == RuntimePlatform.IPhonePlayer)
+		{
+			iapHandler = new IAP.IAPHandlerIOS();
+		}
 		else
 		{
 			iapHandler = new IAP.IAPHandlerAndroid();

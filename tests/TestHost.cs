@@ -13,7 +13,7 @@ namespace Game.Tests
 		public static void Boot(bool keepPrefs = false)
 		{
 			Debug.Output = null;
-			PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "game-tests.prefs");
+			PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Environment.ProcessId + ".prefs");
 			if (!keepPrefs) File.Delete(PlayerPrefs.FilePath);
 			PlayerPrefs.Reload();
 			Example.Levels.Start();

@@ -33,11 +33,6 @@ public static class LocalNotifications
 		return n;
 	}
 
-	public static LocalNotification Schedule(string caption, string text, float secondsFromNow)
-	{
-		return Schedule(caption, text, DateTime.Now.AddSeconds(secondsFromNow));
-	}
-
 	public static void ClearAll()
 	{
 		Debug.Log("[LocalNotifications] cleared " + pending.Count + " pending");

@@ -3,29 +3,15 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>A product the store knows; the title is the product id.</summary>
-public class StoreKitProduct
-{
-	public string productIdentifier;
-	public string title;
-	public string price;
-
-	public override string ToString() { return productIdentifier; }
-}
-
 /// <summary>The store's answers, delivered as events at once (synchronously).</summary>
 public static class StoreKitManager
 {
 	public static event Action OnProductListReady;
 	public static event Action OnProductListFailed;
 	public static event Action<string> OnPurchaseSuccess;
-	/// <summary>Product id and reason.</summary>
-	public static event Action<string, string> OnPurchaseFailed;
-	/// <summary>Number of purchases restored.</summary>
-	public static event Action<int> OnRestoreFinished;
 
-	/// <summary>The products loaded by the last product data request.</summary>
-	public static readonly List<StoreKitProduct> products = new List<StoreKitProduct>();
+	/// <summary>The product ids loaded by the last product data request.</summary>
+	public static readonly List<string> products = new List<string>();
 
 	static StoreKitManager()
 	{
@@ -34,8 +20,6 @@ public static class StoreKitManager
 			OnProductListReady = null;
 			OnProductListFailed = null;
 			OnPurchaseSuccess = null;
-			OnPurchaseFailed = null;
-			OnRestoreFinished = null;
 			products.Clear();
 		};
 	}
@@ -55,16 +39,6 @@ public static class StoreKitManager
 	internal static void PurchaseSucceeded(string productId)
 	{
 		if (OnPurchaseSuccess != null) OnPurchaseSuccess(productId);
-	}
-
-	internal static void PurchaseFailed(string productId, string error)
-	{
-		if (OnPurchaseFailed != null) OnPurchaseFailed(productId, error);
-	}
-
-	internal static void RestoreFinished(int count)
-	{
-		if (OnRestoreFinished != null) OnRestoreFinished(count);
 	}
 }
 
@@ -90,14 +64,13 @@ public static class StoreKitBinding
 		paid.Clear();
 	}
 
-	/// <summary>Loads products built from the ids and fires OnProductListReady.</summary>
+	/// <summary>Loads the products of these ids and fires OnProductListReady.</summary>
 	public static void requestProductData(string[] productIdentifiers)
 	{
 		if (productIdentifiers == null) throw new ArgumentNullException("productIdentifiers");
 		Debug.Log("[StoreKit] requestProductData: " + string.Join(", ", productIdentifiers));
 		StoreKitManager.products.Clear();
-		foreach (var id in productIdentifiers)
-			StoreKitManager.products.Add(new StoreKitProduct { productIdentifier = id, title = id, price = "" });
+		StoreKitManager.products.AddRange(productIdentifiers);
 		StoreKitManager.ProductListReady();
 	}
 
@@ -109,19 +82,18 @@ public static class StoreKitBinding
 		else StoreKitManager.productsLoadingFailureEvent("no product data requested");
 	}
 
-	/// <summary>Fires OnPurchaseSuccess if the product is paid, else OnPurchaseFailed (cancelled).</summary>
-	public static void purchaseProduct(string productIdentifier, int quantity = 1)
+	/// <summary>Fires OnPurchaseSuccess if the product is paid; otherwise the purchase ends unpaid and nothing is fired.</summary>
+	public static void purchaseProduct(string productIdentifier)
 	{
-		Debug.Log("[StoreKit] purchaseProduct: " + productIdentifier + " x" + quantity);
-		if (paid.Contains(productIdentifier)) StoreKitManager.PurchaseSucceeded(productIdentifier);
-		else StoreKitManager.PurchaseFailed(productIdentifier, "cancelled");
+		var isPaid = paid.Contains(productIdentifier);
+		Debug.Log("[StoreKit] purchaseProduct: " + productIdentifier + (isPaid ? " paid" : " not paid"));
+		if (isPaid) StoreKitManager.PurchaseSucceeded(productIdentifier);
 	}
 
-	/// <summary>Fires OnPurchaseSuccess for each paid product, then OnRestoreFinished with their number.</summary>
+	/// <summary>Fires OnPurchaseSuccess for each paid product (none unless a test marked one).</summary>
 	public static void restoreCompletedTransactions()
 	{
 		Debug.Log("[StoreKit] restoreCompletedTransactions: " + paid.Count + " restored");
 		foreach (var id in paid.ToArray()) StoreKitManager.PurchaseSucceeded(id);
-		StoreKitManager.RestoreFinished(paid.Count);
 	}
 }

@@ -30,6 +30,7 @@ namespace UnityEngine
 		{
 			objects.Clear(); levels.Clear(); pendingLoads.Clear(); pendingDestroys.Clear(); deferred.Clear();
 			Exceptions.Clear();
+			Debug.Lines.Clear();
 			loading = prefabMode = false; loadedLevel = -1; frameCount = 0; fixedAccumulator = 0;
 			Time.Reset();
 			Random.InitState(0);
@@ -185,6 +186,7 @@ namespace UnityEngine
 			if (obj.destroyed) return;
 			if (obj is GameObject go)
 			{
+				foreach (var c in go.components.ToArray()) Deactivate(c);
 				foreach (Transform t in go.transform) DestroyNow(t.gameObject);
 				foreach (var c in go.components.ToArray()) if (!(c is Transform)) DestroyNow(c);
 				go.transform.destroyed = true;

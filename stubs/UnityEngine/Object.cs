@@ -101,7 +101,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
 		{
-			var go = new GameObject(src.name, src.prefabOnly && parent == null ? Engine.CurrentOwner() : src.scene, true);
+			var go = new GameObject(src.name, src.prefabOnly ? Engine.CurrentOwner() : src.scene, true);
 			go.tag = src.tag;
 			go.layer = src.layer;
 			go.activeSelfRaw = src.activeSelf;
@@ -137,6 +137,27 @@ namespace UnityEngine
 				}
 			fieldCache[t] = list;
 			return list;
+		}
+
+		/// <summary>As Unity's serializer does for a new script: null strings, arrays, lists and [Serializable] classes in serialized fields become empty values.</summary>
+		internal static void InitSerialized(object obj, int depth = 0)
+		{
+			var t = obj.GetType();
+			if (t.Assembly == typeof(Object).Assembly || depth > 5) return;
+			foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				if (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(obj) != null) continue;
+				var ft = f.FieldType;
+				if (ft == typeof(string)) f.SetValue(obj, "");
+				else if (ft.IsArray) f.SetValue(obj, Array.CreateInstance(ft.GetElementType(), 0));
+				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(obj, Activator.CreateInstance(ft));
+				else if (ft.IsClass && !typeof(Object).IsAssignableFrom(ft) && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null)
+				{
+					var v = Activator.CreateInstance(ft);
+					InitSerialized(v, depth + 1);
+					f.SetValue(obj, v);
+				}
+			}
 		}
 
 		static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map)
