@@ -104,6 +104,7 @@ namespace Example
 			var zombie = go.AddComponent<ZombieAI>();
 			zombie.idleAnimation = Build.Anim("zombie_idle", 2f);
 			zombie.walkAnimation = Build.Anim("zombie_walk", 1f);
+			zombie.idleAnimation.wrapMode = zombie.walkAnimation.wrapMode = WrapMode.Loop;
 			zombie.attackAnimations = new[] { Build.Anim("zombie_bite", 0.8f), Build.Anim("zombie_swipe", 1f) };
 			zombie.hitAnimation = Build.Anim("zombie_hit", 0.5f);
 			zombie.deathAnimation = Build.Anim("zombie_death", 1.5f);

@@ -88,8 +88,9 @@ namespace Example
 
 			var pond = Build.Shape("Pond", null, new Vector3(150f, 0f, 40f), "Water");
 			pond.tag = "WaterVolume";
-			var water = Build.Box<BoxCollider>(pond, new Vector3(20f, 2f, 20f));
-			water.center = new Vector3(0f, 1f, 0f);
+			// The volume reaches above the floaters' water level (2.1), so a floating body stays inside it.
+			var water = Build.Box<BoxCollider>(pond, new Vector3(20f, 3f, 20f));
+			water.center = new Vector3(0f, 1.5f, 0f);
 			water.isTrigger = true;
 			var volume = pond.AddComponent<WaterVolume>();
 			Build.Field(volume, "splashEffect", Prefabs.Effect("Splash", 2f));

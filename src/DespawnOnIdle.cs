@@ -13,7 +13,7 @@ public class DespawnOnIdle : MonoBehaviour
 	bool allowInteraction = false;
 
 	Vector3 lastPosition;
-	int calculationAmount = 0;
+	int calculationAmount = MeasuresTillSleep;
 	float despawnTimeCheck = 0.0f;
 	public float despawnTimeout = 5.0f;
 

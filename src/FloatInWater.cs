@@ -61,9 +61,7 @@ public class FloatInWater : MonoBehaviour
 		airDrag = rigidbody.drag;
 		airAngularDrag = rigidbody.angularDrag;
 		rippleGenerateTime = Time.time;
-		// Set to true at start so no ripple appears until ClearRipples resets it, and it only does
-		// that after a ripple has been created.
-		rippleGenerated = true;
+		rippleGenerated = false;
 	}
 	
 	void FixedUpdate()

@@ -304,11 +304,11 @@ public class GameManager : MonoBehaviour
 
 		DebugHUD.Log("Time", "Timer: " + this.timeLeft.ToString("F2") + "/" + this.elapsedTime.ToString("F2"));
 
-		// A winning mission ends the game here, and the player checks below still run in the same
-		// frame.
+		// A winning mission ends the game here; the player checks below are skipped.
 		if (currentMission.UpdateMission())
 		{
 			EndGame(EndGameType.Win);
+			return;
 		}
 
 		// orchish decay
@@ -948,7 +948,7 @@ public class GameManager : MonoBehaviour
 		{
 			if (mission.mapType == mapType)
 			{
-				totalScore += mission.score;
+				totalScore += Mathf.Max(0, mission.score);
 			}
 		}
 

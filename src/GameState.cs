@@ -203,7 +203,7 @@ public class GameState : StateBase
         endGamePopup.gameObject.SetActive(false);
         taskProgressUI.gameObject.SetActive(false);
 
-        // Only ActiveMissions missions hook task events; ClearMission unhooks under the same test,
+        // Only Regular missions hook task events; ClearMission unhooks under the same test,
         // so the two checks must stay matching.
         if (GameRoot.Game.currentMission.missionType == Mission.MissionType.Regular)
         {

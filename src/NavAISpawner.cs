@@ -182,6 +182,7 @@ public class NavAISpawner : MonoBehaviour
 			zombie.transform.parent = null;
 			zombie.transform.position = position;
 			zombie.SetActive(true);
+			zombie.GetComponent<DestroyableObject>().Resurrect();
 		}
 		else
 		{

@@ -12,7 +12,7 @@ public class RagdollInteraction : MonoBehaviour
 	
 	private bool allowInteraction = false;
 	private Vector3 lastPosition = Vector3.zero;
-	private int calculationAmount = 0;
+	private int calculationAmount = MeasuresTillSleep;
 	
 	public float despawnTimeout = 5f;
 	public float despawnHeading = 0.3f;

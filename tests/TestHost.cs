@@ -29,6 +29,37 @@ namespace Game.Tests
 			Engine.Step();
 		}
 
+		/// <summary>Boots, starts the mission from the level select (as its mission button selects it) and presses Go.</summary>
+		public static Player StartMission(GameManager.MissionKeys mission = GameManager.MissionKeys.Mission11, bool keepPrefs = false)
+		{
+			Boot(keepPrefs);
+			Click("PlayButton");
+			Click("Map1Button");
+			Click("StartButton");
+			GameRoot.Game.SelectMission(mission);
+			Engine.Run(1f);
+			Click("GoButton");
+			Engine.Run(0.5f);
+			return GameState.instance.player;
+		}
+
+		/// <summary>Holds the on-screen joystick's thumb at (x, y) of its reach (its middle is at 160, 160 px, 50 px reach); (0, 0) lets go.</summary>
+		public static void Joystick(float x, float y)
+		{
+			Input.SetMousePosition(new Vector3(160f + 50f * x, 160f + 50f * y, 0f));
+			UIInput.Press(GameObject.Find("JoystickThumb"), x != 0f || y != 0f);
+			Engine.Step();
+		}
+
+		/// <summary>A press and release of an on-screen button, a frame each.</summary>
+		public static void Tap(string name)
+		{
+			Assert.True(UIInput.Press(GameObject.Find(name), true), name + " took no press");
+			Engine.Step();
+			UIInput.Press(GameObject.Find(name), false);
+			Engine.Step();
+		}
+
 		public static T Find<T>() where T : Object
 		{
 			var found = Object.FindObjectOfType<T>();

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: rigidbodies (velocity, forces, gravity, drag, resting on solid colliders).
+// Stand-in for the Unity engine: rigidbodies (velocity, forces, gravity, drag, stopped by and resting on solid colliders).
 using System;
 using System.Collections.Generic;
 
@@ -132,7 +132,7 @@ namespace UnityEngine
 			return any;
 		}
 
-		/// <summary>One physics step: pending moves, gravity, drag, velocity, then rest against solid colliders.</summary>
+		/// <summary>One physics step: pending moves, gravity, drag, velocity, then stop against (or out of) other solid colliders, other bodies' too.</summary>
 		internal void Step(float dt, List<Collider> colliders, List<Rigidbody> owners)
 		{
 			stepVelocity = Vector3.zero;
@@ -169,7 +169,7 @@ namespace UnityEngine
 				{
 					if (any) box.Encapsulate(c.bounds); else { box = c.bounds; any = true; friction = c.Friction; }
 				}
-				else if (owners[i] == null || owners[i].isKinematic) solids.Add(c);
+				else solids.Add(c);
 			}
 			if (!any) { t.position = start + delta; return; }
 			var moved = Physics.Move(box, delta, solids, ref vel, out var ground);
