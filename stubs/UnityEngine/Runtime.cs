@@ -104,8 +104,8 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		/// <summary>The platform the player claims to run on (a stand-in setting).</summary>
-		public static RuntimePlatform platform = RuntimePlatform.Android;
+		/// <summary>The platform the player claims to run on (a stand-in setting; the PLATFORM environment variable names another).</summary>
+		public static RuntimePlatform platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), Environment.GetEnvironmentVariable("PLATFORM") ?? "Android");
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
 		public static int loadedLevel { get { return Engine.loadedLevel; } }
