@@ -68,6 +68,8 @@ namespace Game.Tests
 			Assert.InRange(energy - game.energy, 0.99f, 1f);
 			Assert.Single(Debug.Lines.FindAll(l => l.Contains("EndGame with result")));
 			Assert.True(TestHost.Logged("EndGame with result: Win"));
+			// The map's score reported is the played missions' sum; unplayed ones count nothing.
+			Assert.Equal(game.currentMission.score, GameRoot.Scores.GetMapScore(GameManager.MapType.Map1_Bush).score);
 			Engine.Run(1.1f);
 			Assert.NotNull(GameObject.Find("EndGamePopup"));
 			Assert.NotNull(GameObject.Find("NextMissionButton"));
