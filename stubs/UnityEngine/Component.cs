@@ -27,7 +27,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return gameObjectRaw.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObjectRaw.GetComponent(type); }
-		public Component GetComponent(string type) { return gameObjectRaw.GetComponent(type); }
 		public T[] GetComponents<T>() { return gameObjectRaw.GetComponents<T>(); }
 		public Component[] GetComponents(Type type) { return gameObjectRaw.GetComponents(type); }
 		public T GetComponentInChildren<T>() { return gameObjectRaw.GetComponentInChildren<T>(); }
@@ -40,7 +39,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value) { gameObjectRaw.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObjectRaw.SendMessage(methodName, value, options); }
 		public void SendMessage(string methodName, SendMessageOptions options) { gameObjectRaw.SendMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObjectRaw.BroadcastMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component
@@ -57,6 +55,7 @@ namespace UnityEngine
 		}
 
 		public bool isActiveAndEnabled { get { return enabledRaw && gameObject != null && gameObject.activeInHierarchy; } }
+
 	}
 
 	public class YieldInstruction { }
@@ -68,8 +67,6 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
 	public sealed class Coroutine : YieldInstruction
 	{
@@ -86,7 +83,6 @@ namespace UnityEngine
 	{
 		[NonSerialized] internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -103,7 +99,6 @@ namespace UnityEngine
 			return StartCoroutine((IEnumerator)m.Invoke(this, args));
 		}
 
-		public void StopCoroutine(Coroutine co) { if (co != null) { co.done = true; coroutines.Remove(co); } }
 
 		public void StopAllCoroutines()
 		{
@@ -111,8 +106,6 @@ namespace UnityEngine
 			coroutines.Clear();
 		}
 
-		public void Invoke(string methodName, float time) { StartCoroutine(Engine.Delayed(this, methodName, time)); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

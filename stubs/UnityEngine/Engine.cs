@@ -246,12 +246,6 @@ namespace UnityEngine
 			Debug.LogError(ex.GetType().Name + ": " + ex.Message + "\n" + ex.StackTrace);
 		}
 
-		internal static IEnumerator Delayed(MonoBehaviour mb, string name, float time)
-		{
-			yield return new WaitForSeconds(time);
-			Call(mb, name, null);
-		}
-
 		internal static void Advance(Coroutine co, bool fixedPhase)
 		{
 			co.lastFrame = frameCount;

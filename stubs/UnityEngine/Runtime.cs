@@ -16,7 +16,6 @@ namespace UnityEngine
 		public static float fixedTime { get; internal set; }
 		public static float smoothDeltaTime { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
-		public static float timeSinceLevelLoad { get { return time; } }
 		public static int frameCount { get { return Engine.frameCount; } }
 		public static float fixedDeltaTime = 0.02f;
 		public static float timeScale = 1f;
@@ -59,19 +58,6 @@ namespace UnityEngine
 				}
 			}
 		}
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				while (true)
-				{
-					var v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-					if (v.sqrMagnitude <= 1f) return v;
-				}
-			}
-		}
-		public static Vector3 onUnitSphere { get { return insideUnitSphere.normalized; } }
-		public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
 	}
 
 	public static class Debug
@@ -94,10 +80,7 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Write("ERROR: " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogException(Exception e) { LogError(e); }
 		public static void DrawLine(Vector3 a, Vector3 b, Color c = default(Color), float duration = 0f) { }
-		public static void DrawRay(Vector3 a, Vector3 dir, Color c = default(Color), float duration = 0f) { }
-		public static void Break() { }
 	}
 
 	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, WP8Player, MetroPlayerX86 }
@@ -107,14 +90,11 @@ namespace UnityEngine
 		/// <summary>The platform the player claims to run on (a stand-in setting; the PLATFORM environment variable names another).</summary>
 		public static RuntimePlatform platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), Environment.GetEnvironmentVariable("PLATFORM") ?? "Android");
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 		public static int loadedLevel { get { return Engine.loadedLevel; } }
 		public static string loadedLevelName { get { return Engine.LevelName(Engine.loadedLevel); } }
 		public static void LoadLevel(int index) { Engine.RequestLoad(index, false); }
 		public static void LoadLevelAdditive(int index) { Engine.RequestLoad(index, true); }
 		public static void OpenURL(string url) { Debug.Log("[Application] OpenURL " + url); }
-		public static void Quit() { Engine.Quit(); }
-		public static string persistentDataPath { get { return Directory.GetCurrentDirectory(); } }
 	}
 
 	/// <summary>Kept in a file (PlayerPrefs.FilePath, by default PlayerPrefs.txt in the working folder) so the next start sees them.</summary>
@@ -181,7 +161,6 @@ namespace UnityEngine
 		}
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
 		public static void DeleteAll() { Values.Clear(); }
 		public static void SetInt(string key, int value) { Values[key] = value; }
 		public static void SetFloat(string key, float value) { Values[key] = value; }
@@ -203,7 +182,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class TooltipAttribute : PropertyAttribute
