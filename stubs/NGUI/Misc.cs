@@ -24,10 +24,6 @@ public class EventDelegate
 		mMethodName = methodName;
 	}
 
-	public MonoBehaviour target { get { return mTarget; } set { mTarget = value; } }
-
-	public string methodName { get { return mMethodName; } set { mMethodName = value; } }
-
 	/// <summary>Runs the callback, or sends the method to its target (skipped if the target is gone).</summary>
 	public void Execute()
 	{
@@ -72,10 +68,6 @@ public class PropertyReference
 		mName = fieldName;
 	}
 
-	public Component target { get { return mTarget; } set { mTarget = value; } }
-
-	public string name { get { return mName; } set { mName = value; } }
-
 	/// <summary>The current value of the field or property; null if the target or the member is missing.</summary>
 	public object Get()
 	{
@@ -94,14 +86,6 @@ public class PropertyReference
 
 public static class NGUITools
 {
-	/// <summary>A new empty object under the parent, on the parent's layer.</summary>
-	public static GameObject AddChild(GameObject parent)
-	{
-		var go = new GameObject("GameObject");
-		Attach(go, parent);
-		return go;
-	}
-
 	/// <summary>A copy of the prefab under the parent, at local position zero.</summary>
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{

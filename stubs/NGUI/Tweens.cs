@@ -81,27 +81,12 @@ public abstract class UITweener : MonoBehaviour
 
 	public void PlayReverse() { Play(false); }
 
-	/// <summary>Back to the start of the current direction.</summary>
-	public void ResetToBeginning()
-	{
-		mStarted = false;
-		Sample(mForward ? 0f : 1f, false);
-	}
-
 	public void AddOnFinished(EventDelegate.Callback callback) { AddOnFinished(new EventDelegate(callback)); }
 
 	public void AddOnFinished(EventDelegate del)
 	{
 		foreach (var d in onFinished)
 			if (d.Equals(del)) return;
-		onFinished.Add(del);
-	}
-
-	public void SetOnFinished(EventDelegate.Callback callback) { SetOnFinished(new EventDelegate(callback)); }
-
-	public void SetOnFinished(EventDelegate del)
-	{
-		onFinished.Clear();
 		onFinished.Add(del);
 	}
 }

@@ -68,9 +68,6 @@ namespace Pathfinding
 		/// <summary>Only walkable nodes.</summary>
 		public static NNConstraint Default { get { return new NNConstraint { constrainWalkability = true, walkable = true }; } }
 
-		/// <summary>Any node.</summary>
-		public static NNConstraint None { get { return new NNConstraint { constrainWalkability = false }; } }
-
 		public bool Suitable(GraphNode node)
 		{
 			return !constrainWalkability || node.Walkable == walkable;

@@ -13,7 +13,6 @@ namespace StateMachine
 	[Serializable]
 	public abstract class Parameter
 	{
-		public string name;
 		public bool isNone;
 
 		internal abstract void SetBoxed(object value);
@@ -28,7 +27,6 @@ namespace StateMachine
 			{
 				if (!typeof(Parameter).IsAssignableFrom(f.FieldType) || f.GetValue(node) != null) continue;
 				var p = (Parameter)Activator.CreateInstance(f.FieldType);
-				p.name = f.Name;
 				var def = f.GetCustomAttribute<DefaultValueAttribute>();
 				if (def != null) p.SetBoxed(def.value);
 				var req = f.GetCustomAttribute<RequiredFieldAttribute>();

@@ -39,13 +39,10 @@ namespace StateMachine
 	[Serializable]
 	public abstract class StateCondition
 	{
-		[NonSerialized] public GameObject owner;
-
 		public abstract bool Validate();
 
 		internal void Bind(GameObject owner)
 		{
-			this.owner = owner;
 			Parameter.FillUnset(this, owner);
 		}
 	}

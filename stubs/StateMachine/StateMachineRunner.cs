@@ -25,12 +25,6 @@ namespace StateMachine
 			}
 		}
 
-		/// <summary>Stops all running actions.</summary>
-		public void Stop()
-		{
-			actions.Clear();
-		}
-
 		/// <summary>Checks a condition against this GameObject.</summary>
 		public bool Validate(StateCondition condition)
 		{

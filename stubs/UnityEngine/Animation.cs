@@ -45,30 +45,6 @@ namespace UnityEngine
 			set { owner.Sync(); stateSpeed = value; }
 		}
 
-		public float time
-		{
-			get { owner.Sync(); return stateTime; }
-			set { owner.Sync(); stateTime = value; }
-		}
-
-		public float normalizedTime
-		{
-			get { return length > 0f ? time / length : 0f; }
-			set { time = value * length; }
-		}
-
-		public float weight
-		{
-			get { owner.Sync(); return w; }
-			set { owner.Sync(); w = targetWeight = value; fadeRate = 0f; }
-		}
-
-		public bool enabled
-		{
-			get { owner.Sync(); return on; }
-			set { owner.Sync(); on = value; }
-		}
-
 		bool Ends { get { return wrapMode == WrapMode.Default || wrapMode == WrapMode.Once; } }
 
 		internal void Stop() { on = false; stateTime = 0f; w = targetWeight = fadeRate = 0f; }
@@ -105,7 +81,7 @@ namespace UnityEngine
 			public AnimationClip clip;
 		}
 
-		/// <summary>The default clip, played by Play().</summary>
+		/// <summary>The default clip.</summary>
 		public AnimationClip clip;
 		List<Entry> clips = new List<Entry>();
 
@@ -183,8 +159,6 @@ namespace UnityEngine
 			if (s == null) Debug.LogWarning("The animation state " + name + " could not be played because it couldn't be found!");
 			return s;
 		}
-
-		public bool Play() { return clip != null && Play(clip.name); }
 
 		/// <summary>Plays the clip at full weight and stops the others; a clip already playing goes on from where it is.</summary>
 		public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer)

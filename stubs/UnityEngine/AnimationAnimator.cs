@@ -19,7 +19,6 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		public Avatar avatar;
-		public float speed = 1f;
 
 		[NonSerialized] readonly Dictionary<int, float> floats = new Dictionary<int, float>();
 		[NonSerialized] readonly Dictionary<int, float> floatVelocities = new Dictionary<int, float>();
@@ -28,10 +27,7 @@ namespace UnityEngine
 		[NonSerialized] readonly Dictionary<int, int> layerStates = new Dictionary<int, int>();
 		[NonSerialized] readonly Vector3[] ikPositions = new Vector3[4];
 		[NonSerialized] readonly Quaternion[] ikRotations = { Quaternion.identity, Quaternion.identity, Quaternion.identity, Quaternion.identity };
-		[NonSerialized] readonly float[] ikPositionWeights = new float[4];
-		[NonSerialized] readonly float[] ikRotationWeights = new float[4];
 		[NonSerialized] Vector3 lookAt;
-		[NonSerialized] float lookAtWeightValue;
 
 		/// <summary>A stable 32-bit hash of the name (FNV-1a).</summary>
 		public static int StringToHash(string name)
@@ -96,15 +92,9 @@ namespace UnityEngine
 		public Vector3 GetIKPosition(AvatarIKGoal goal) { return ikPositions[(int)goal]; }
 		public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) { ikRotations[(int)goal] = goalRotation; }
 		public Quaternion GetIKRotation(AvatarIKGoal goal) { return ikRotations[(int)goal]; }
-		public void SetIKPositionWeight(AvatarIKGoal goal, float value) { ikPositionWeights[(int)goal] = Mathf.Clamp01(value); }
-		public float GetIKPositionWeight(AvatarIKGoal goal) { return ikPositionWeights[(int)goal]; }
-		public void SetIKRotationWeight(AvatarIKGoal goal, float value) { ikRotationWeights[(int)goal] = Mathf.Clamp01(value); }
-		public float GetIKRotationWeight(AvatarIKGoal goal) { return ikRotationWeights[(int)goal]; }
 		public void SetLookAtPosition(Vector3 lookAtPosition) { lookAt = lookAtPosition; }
-		public void SetLookAtWeight(float weight) { lookAtWeightValue = Mathf.Clamp01(weight); }
 
-		/// <summary>The last look-at position and weight set (for the host and tests).</summary>
+		/// <summary>The last look-at position set (for the host and tests).</summary>
 		public Vector3 lookAtPosition { get { return lookAt; } }
-		public float lookAtWeight { get { return lookAtWeightValue; } }
 	}
 }

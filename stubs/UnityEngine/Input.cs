@@ -13,21 +13,15 @@ namespace UnityEngine
 		Space, Escape, Return, LeftShift, RightShift
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
-	/// <summary>One finger on the screen; the host fills it in.</summary>
+	/// <summary>One finger on the screen.</summary>
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	/// <summary>
-	/// The host sets input between frames (SetKey, SetAxis, SetButton, SetMouseButton, SetMousePosition, SetTouches);
-	/// a press or release counts as Down/Up during the next frame only.
+	/// The host sets input between frames (SetKey, SetAxis, SetButton, SetMouseButton, SetMousePosition);
+	/// a mouse button press or release counts as Down/Up during the next frame only. The host puts no fingers on the screen.
 	/// </summary>
 	public static class Input
 	{
@@ -55,7 +49,7 @@ namespace UnityEngine
 		static readonly Switches<string> buttons = new Switches<string>();
 		static readonly Switches<int> mouseButtons = new Switches<int>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-		static Touch[] touchList = new Touch[0];
+		static readonly Touch[] touchList = new Touch[0];
 
 		public static Vector3 mousePosition { get; private set; }
 
@@ -65,7 +59,6 @@ namespace UnityEngine
 			buttons.Clear();
 			mouseButtons.Clear();
 			axes.Clear();
-			touchList = new Touch[0];
 			mousePosition = Vector3.zero;
 			Screen.SetResolution(Screen.DefaultWidth, Screen.DefaultHeight, true);
 		}
@@ -77,26 +70,15 @@ namespace UnityEngine
 		public static void SetMouseButton(int button, bool held) { mouseButtons.Set(button, held); }
 		public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
 		public static void SetMousePosition(Vector3 position) { mousePosition = position; }
-		public static void SetTouches(params Touch[] touches) { touchList = touches == null ? new Touch[0] : (Touch[])touches.Clone(); }
 
 		// Script side
 
 		public static bool GetKey(KeyCode key) { return keys.Held(key); }
-		public static bool GetKeyDown(KeyCode key) { return keys.Changed(key, true); }
-		public static bool GetKeyUp(KeyCode key) { return keys.Changed(key, false); }
-		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
-		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
 
 		public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out var v) ? v : 0f; }
-		/// <summary>The host's value as set: axes are not smoothed here.</summary>
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
 		public static bool GetButton(string buttonName) { return buttons.Held(buttonName); }
-		public static bool GetButtonDown(string buttonName) { return buttons.Changed(buttonName, true); }
-		public static bool GetButtonUp(string buttonName) { return buttons.Changed(buttonName, false); }
 
-		public static bool GetMouseButton(int button) { return mouseButtons.Held(button); }
 		public static bool GetMouseButtonDown(int button) { return mouseButtons.Changed(button, true); }
 		public static bool GetMouseButtonUp(int button) { return mouseButtons.Changed(button, false); }
 
@@ -106,17 +88,6 @@ namespace UnityEngine
 		{
 			if (index < 0 || index >= touchList.Length) throw new IndexOutOfRangeException("Index out of bounds.");
 			return touchList[index];
-		}
-
-		/// <summary>Unity's key names: "a", "1", "space", "left shift", "up" (arrow), ...</summary>
-		static KeyCode KeyFromName(string name)
-		{
-			var n = name.Trim().ToLowerInvariant();
-			if (n.Length == 1 && n[0] >= '0' && n[0] <= '9') n = "alpha" + n;
-			else if (n == "up" || n == "down" || n == "left" || n == "right") n += "arrow";
-			foreach (KeyCode k in Enum.GetValues(typeof(KeyCode)))
-				if (k.ToString().ToLowerInvariant() == n.Replace(" ", "")) return k;
-			throw new ArgumentException("Input Key named: " + name + " is unknown");
 		}
 	}
 

@@ -20,43 +20,22 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		Collider hitCollider;
-		Vector3 hitPoint, hitNormal;
-		float hitDistance;
+		Vector3 hitPoint;
 
-		internal RaycastHit(Collider collider, Vector3 point, Vector3 normal, float distance)
+		internal RaycastHit(Collider collider, Vector3 point)
 		{
-			hitCollider = collider; hitPoint = point; hitNormal = normal; hitDistance = distance;
+			hitCollider = collider; hitPoint = point;
 		}
 
 		public Vector3 point { get { return hitPoint; } set { hitPoint = value; } }
-		public Vector3 normal { get { return hitNormal; } set { hitNormal = value; } }
-		public float distance { get { return hitDistance; } set { hitDistance = value; } }
 		public Collider collider { get { return hitCollider; } }
-		public Rigidbody rigidbody { get { return hitCollider != null ? hitCollider.attachedRigidbody : null; } }
-
-		/// <summary>The hit rigidbody's transform, or the collider's when it has none.</summary>
-		public Transform transform
-		{
-			get
-			{
-				var rb = rigidbody;
-				return rb != null ? rb.transform : hitCollider != null ? hitCollider.transform : null;
-			}
-		}
 	}
 
 	public struct ContactPoint
 	{
-		internal ContactPoint(Vector3 point, Vector3 normal, Collider thisCollider, Collider otherCollider)
-		{
-			this.point = point; this.normal = normal; this.thisCollider = thisCollider; this.otherCollider = otherCollider;
-		}
+		internal ContactPoint(Vector3 point) { this.point = point; }
 
 		public Vector3 point { get; }
-		/// <summary>Points from the other collider toward this one.</summary>
-		public Vector3 normal { get; }
-		public Collider thisCollider { get; }
-		public Collider otherCollider { get; }
 	}
 
 	/// <summary>What a script's OnCollisionEnter/Exit receives: the other side of the contact.</summary>
@@ -121,11 +100,6 @@ namespace UnityEngine
 			return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
 		}
 
-		public static bool Raycast(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Raycast(ray, out _, distance, layerMask);
-		}
-
 		/// <summary>The nearest collider (triggers too) on a layer in the mask along the ray, within the distance.</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
@@ -135,9 +109,9 @@ namespace UnityEngine
 			foreach (var c in LiveColliders())
 			{
 				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-				if (!c.RayTest(ray, out var d, out var n) || d > distance) continue;
+				if (!c.RayTest(ray, out var d) || d > distance) continue;
 				distance = d;
-				hitInfo = new RaycastHit(c, ray.GetPoint(d), n, d);
+				hitInfo = new RaycastHit(c, ray.GetPoint(d));
 				found = true;
 			}
 			return found;
@@ -358,16 +332,7 @@ namespace UnityEngine
 				var otherBody = other.attachedRigidbody;
 				var rel = (otherBody != null ? otherBody.stepVelocity : Vector3.zero) - (selfBody != null ? selfBody.stepVelocity : Vector3.zero);
 				var points = new ContactPoint[0];
-				if (enter)
-				{
-					Bounds a = self.bounds, b = other.bounds;
-					var lo = Vector3.Max(a.min, b.min);
-					var size = Vector3.Min(a.max, b.max) - lo;
-					int axis = size.x <= size.y && size.x <= size.z ? 0 : size.y <= size.z ? 1 : 2;
-					var normal = Vector3.zero;
-					normal[axis] = a.center[axis] >= b.center[axis] ? 1f : -1f;
-					points = new[] { new ContactPoint(ContactCenter(a, b), normal, self, other) };
-				}
+				if (enter) points = new[] { new ContactPoint(ContactCenter(self.bounds, other.bounds)) };
 				arg = new Collision(other, rel, points);
 			}
 			SendTo(self.gameObject, message, arg);

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: colliders (tested as world axis-aligned boxes) and physic materials.
-using System;
 
 namespace UnityEngine
 {
@@ -8,33 +7,14 @@ namespace UnityEngine
 		public float dynamicFriction = 0.6f;
 		public float staticFriction = 0.6f;
 
-		public PhysicMaterial() : this("New PhysicMaterial") { }
-
 		public PhysicMaterial(string name) { this.name = name; }
 	}
 
 	/// <summary>A collider; used directly (a RequireComponent of Collider) it is a unit box on its object.</summary>
 	public class Collider : Component
 	{
-		[NonSerialized] PhysicMaterial instanceMaterial;
-
-		public bool enabled { get { return enabledRaw; } set { enabledRaw = value; } }
 		public bool isTrigger { get; set; }
 		public PhysicMaterial sharedMaterial { get; set; }
-
-		/// <summary>This collider's own copy of its shared material, made on first use.</summary>
-		public PhysicMaterial material
-		{
-			get
-			{
-				if (sharedMaterial == null) sharedMaterial = new PhysicMaterial("Default (Instance)");
-				else if (!ReferenceEquals(sharedMaterial, instanceMaterial))
-					sharedMaterial = new PhysicMaterial(sharedMaterial.name + " (Instance)") { dynamicFriction = sharedMaterial.dynamicFriction, staticFriction = sharedMaterial.staticFriction };
-				instanceMaterial = sharedMaterial;
-				return sharedMaterial;
-			}
-			set { sharedMaterial = value; }
-		}
 
 		public Rigidbody attachedRigidbody { get { return gameObject.GetComponentInParent<Rigidbody>(); } }
 
@@ -42,8 +22,6 @@ namespace UnityEngine
 		public Bounds bounds { get { return WorldBounds(); } }
 
 		public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
-
-		internal bool Live { get { return !destroyed && enabledRaw && gameObject != null && gameObject.activeInHierarchy; } }
 
 		internal float Friction { get { return sharedMaterial != null ? sharedMaterial.dynamicFriction : 0.6f; } }
 
@@ -64,19 +42,10 @@ namespace UnityEngine
 		static Vector3 Abs(Vector3 v) { return new Vector3(Mathf.Abs(v.x), Mathf.Abs(v.y), Mathf.Abs(v.z)); }
 
 		/// <summary>Ray against the collider; a ray that starts inside does not hit it.</summary>
-		internal virtual bool RayTest(Ray ray, out float distance, out Vector3 normal)
+		internal virtual bool RayTest(Ray ray, out float distance)
 		{
 			var b = bounds;
-			normal = Vector3.zero;
 			if (b.Contains(ray.origin) || !b.IntersectRay(ray, out distance)) { distance = 0; return false; }
-			var p = ray.GetPoint(distance);
-			float best = float.PositiveInfinity;
-			for (int i = 0; i < 3; i++)
-			{
-				float dMin = Mathf.Abs(p[i] - b.min[i]), dMax = Mathf.Abs(p[i] - b.max[i]);
-				if (dMin < best) { best = dMin; normal = Vector3.zero; normal[i] = -1f; }
-				if (dMax < best) { best = dMax; normal = Vector3.zero; normal[i] = 1f; }
-			}
 			return true;
 		}
 	}
@@ -105,12 +74,12 @@ namespace UnityEngine
 
 		internal override Bounds WorldBounds() { return new Bounds(transform.TransformPoint(center), Vector3.one * (2f * WorldRadius)); }
 
-		internal override bool RayTest(Ray ray, out float distance, out Vector3 normal)
+		internal override bool RayTest(Ray ray, out float distance)
 		{
 			var c = transform.TransformPoint(center);
 			float r = WorldRadius;
 			var oc = ray.origin - c;
-			distance = 0; normal = Vector3.zero;
+			distance = 0;
 			float c2 = oc.sqrMagnitude - r * r;
 			if (c2 <= 0f) return false;
 			float b = Vector3.Dot(oc, ray.direction);
@@ -119,7 +88,6 @@ namespace UnityEngine
 			float t = -b - Mathf.Sqrt(disc);
 			if (t < 0f) return false;
 			distance = t;
-			normal = (ray.GetPoint(t) - c).normalized;
 			return true;
 		}
 	}

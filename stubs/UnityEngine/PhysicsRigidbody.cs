@@ -33,7 +33,6 @@ namespace UnityEngine
 
 		public Vector3 velocity { get { return vel; } set { vel = value; sleeping = false; } }
 		public Vector3 angularVelocity { get { return angVel; } set { angVel = value; sleeping = false; } }
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
 		/// <summary>Moves the body to the position in the next physics step (blocked by solid colliders unless kinematic).</summary>
@@ -45,11 +44,7 @@ namespace UnityEngine
 
 		public void WakeUp() { sleeping = false; }
 
-		public bool IsSleeping() { return sleeping; }
-
 		internal bool Asleep { get { return sleeping; } }
-
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
@@ -108,13 +103,11 @@ namespace UnityEngine
 			{
 				if (c.isTrigger || ReferenceEquals(c.attachedRigidbody, this)) continue;
 				var b = c.bounds;
-				if (!Physics.Sweep(box, d, b, out var t, out var axis) || t * distance >= best) continue;
+				if (!Physics.Sweep(box, d, b, out var t, out _) || t * distance >= best) continue;
 				best = t * distance;
 				var moved = box;
 				moved.center += d * t;
-				var normal = Vector3.zero;
-				normal[axis] = d[axis] > 0 ? -1f : 1f;
-				hitInfo = new RaycastHit(c, Physics.ContactCenter(moved, b), normal, best);
+				hitInfo = new RaycastHit(c, Physics.ContactCenter(moved, b));
 			}
 			return best < float.PositiveInfinity;
 		}

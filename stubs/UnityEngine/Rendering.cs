@@ -17,11 +17,7 @@ namespace UnityEngine
 			foreach (var pair in source.colors) colors[pair.Key] = pair.Value;
 		}
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-
 		public void SetColor(string propertyName, Color value) { colors[propertyName] = value; }
-
-		public Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out var c) ? c : Color.white; }
 	}
 
 	public sealed class Mesh : Object
@@ -32,21 +28,8 @@ namespace UnityEngine
 	public sealed class MeshFilter : Component
 	{
 		Mesh meshRaw;
-		[NonSerialized] Mesh instance;
 
 		public Mesh sharedMesh { get { return meshRaw; } set { meshRaw = value; } }
-
-		/// <summary>This filter's own copy, made on first access as Unity does.</summary>
-		public Mesh mesh
-		{
-			get
-			{
-				if (meshRaw == null) return null;
-				if (!ReferenceEquals(instance, meshRaw)) meshRaw = instance = new Mesh { name = meshRaw.name + " Instance" };
-				return meshRaw;
-			}
-			set { meshRaw = instance = value; }
-		}
 	}
 
 	public class Renderer : Component
@@ -112,7 +95,6 @@ namespace UnityEngine
 	public sealed class Light : Behaviour
 	{
 		public Color color = Color.white;
-		public float intensity = 1f;
 	}
 
 	public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
@@ -120,7 +102,6 @@ namespace UnityEngine
 	/// <summary>Scene-wide render settings; back to defaults on Engine.Reset.</summary>
 	public static class RenderSettings
 	{
-		public static bool fog;
 		public static FogMode fogMode;
 		public static Color fogColor;
 		public static float fogDensity;
@@ -137,7 +118,6 @@ namespace UnityEngine
 
 		static void Defaults()
 		{
-			fog = false;
 			fogMode = FogMode.ExponentialSquared;
 			fogColor = new Color(0.5f, 0.5f, 0.5f);
 			fogDensity = 0.01f;
@@ -165,7 +145,6 @@ namespace UnityEngine
 	public sealed class Camera : Behaviour
 	{
 		public float fieldOfView = 60f;
-		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
 		public bool orthographic;
 		public float orthographicSize = 5f;
@@ -198,8 +177,6 @@ namespace UnityEngine
 		}
 
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
 
 		/// <summary>The first enabled camera on an active object tagged "MainCamera".</summary>
 		public static Camera main
@@ -211,9 +188,6 @@ namespace UnityEngine
 				return null;
 			}
 		}
-
-		/// <summary>The enabled cameras on active objects, in the order they were made.</summary>
-		public static Camera[] allCameras { get { return Live().ToArray(); } }
 
 		Vector2 HalfExtents(float depth)
 		{
@@ -227,23 +201,6 @@ namespace UnityEngine
 			var half = HalfExtents(position.z);
 			var local = new Vector3((position.x / Screen.width * 2f - 1f) * half.x, (position.y / Screen.height * 2f - 1f) * half.y, position.z);
 			return transform.position + transform.rotation * local;
-		}
-
-		/// <summary>World point to screen pixel (x, y) and its depth z in front of the camera.</summary>
-		public Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			var local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-			var half = HalfExtents(local.z);
-			if (half.y == 0f) return new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, local.z);
-			return new Vector3((local.x / half.x + 1f) * 0.5f * Screen.width, (local.y / half.y + 1f) * 0.5f * Screen.height, local.z);
-		}
-
-		/// <summary>A ray from the near plane through the screen pixel.</summary>
-		public Ray ScreenPointToRay(Vector3 position)
-		{
-			var origin = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-			var direction = orthographic ? transform.forward : origin - transform.position;
-			return new Ray(origin, direction);
 		}
 	}
 }

@@ -4,7 +4,6 @@ using UnityEngine;
 
 public class iTweenPath : MonoBehaviour
 {
-	public string pathName = "";
 	public List<Vector3> nodes = new List<Vector3>();
 
 	public int nodeCount { get { return nodes.Count; } }
