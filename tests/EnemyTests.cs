@@ -11,16 +11,7 @@ namespace Game.Tests
 		/// <summary>Menu → mission → Go; the level's zombie spawner.</summary>
 		internal static ZombieSpawner StartMission(bool go = true)
 		{
-			TestHost.Boot();
-			TestHost.Click("PlayButton");
-			TestHost.Click("Map1Button");
-			TestHost.Click("StartButton");
-			Engine.Run(1f);
-			if (go)
-			{
-				TestHost.Click("GoButton");
-				Engine.Run(0.5f);
-			}
+			TestHost.StartMission(go: go);
 			return TestHost.Find<ZombieSpawner>();
 		}
 

@@ -29,8 +29,8 @@ namespace Game.Tests
 			Engine.Step();
 		}
 
-		/// <summary>Boots, starts the mission from the level select (as its mission button selects it) and presses Go.</summary>
-		public static Player StartMission(GameManager.MissionKeys mission = GameManager.MissionKeys.Mission11, bool keepPrefs = false)
+		/// <summary>Boots, starts the mission from the level select (as its mission button selects it) and presses Go unless told not to.</summary>
+		public static Player StartMission(GameManager.MissionKeys mission = GameManager.MissionKeys.Mission11, bool keepPrefs = false, bool go = true)
 		{
 			Boot(keepPrefs);
 			Click("PlayButton");
@@ -38,6 +38,7 @@ namespace Game.Tests
 			Click("StartButton");
 			GameRoot.Game.SelectMission(mission);
 			Engine.Run(1f);
+			if (!go) return GameState.instance.player;
 			Click("GoButton");
 			Engine.Run(0.5f);
 			return GameState.instance.player;
