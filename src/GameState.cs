@@ -327,8 +327,7 @@ public class GameState : StateBase
         hudScreen.SetActive(false);
         controlsGroup.gameObject.SetActive(false);
 
-        // The returned task is not used; only the call is made.
-        GameRoot.Game.currentMission.GetNextTask();
+        ShowNextTaskNow();
 
         pauseScreen.Show();
         minimap.worldMap.ResetPanning();

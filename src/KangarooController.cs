@@ -273,6 +273,7 @@ public class KangarooController : MonoBehaviour
 
 	private void Activate()
 	{
+		activator.Activate();
 	}
 
 	private void DoJump()

@@ -114,16 +114,16 @@ public class Mission : MonoBehaviour {
     {
         var scorePart = (float) calculateScore / targetScore;
 
-        starCount = 0;
+        int stars = 0;
         foreach (var threshold in Config.StarThreshold)
         {
             if (scorePart >= threshold)
             {
-                starCount++;
+                stars++;
             }
         }
 
-        return starCount;
+        return stars;
     }
 	
 	#endregion

@@ -32,12 +32,13 @@ namespace Game.Tests
 			Engine.Run(2f);
 			Assert.Equal(0f, player.transform.position.y, 2);
 
-			// Facing a pickup in reach, fire activates instead of attacking; elsewhere it swings the weapon.
+			// Facing a pickup in reach, fire activates it instead of attacking; elsewhere it swings the weapon.
 			player.transform.rotation = Quaternion.identity;
 			player.transform.position = new Vector3(100f, 0f, 48.5f);
 			Engine.Run(0.1f);
 			TestHost.Tap("FireButton");
 			Assert.True(weapon.isReady && !animator.GetBool("attack"));
+			Assert.True(GameRoot.Game.HasPlayerAbility(GameManager.PlayerAbilities.Canister1));
 			player.transform.position = new Vector3(60f, 0f, 60f);
 			Engine.Run(0.1f);
 			TestHost.Tap("FireButton");

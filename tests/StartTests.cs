@@ -154,6 +154,7 @@ namespace Game.Tests
 				Assert.Equal(elapsed, GameRoot.Game.elapsedTime);
 				Assert.True(Active("ContinueButton") && !Active("HUD") && !Active("Controls"));
 				Assert.True(state.minimap.worldMap.isVisible);
+				Assert.Equal("Next task", GameObject.Find("TaskProgressCaption").GetComponent<UILabel>().text);
 				Assert.Equal(pause == 3, TestHost.Logged("ShowPauseGameAds"));
 
 				TestHost.Click("ContinueButton");
@@ -196,6 +197,15 @@ namespace Game.Tests
 			Engine.Run(3f);
 			Assert.Equal("Score 2", GameObject.Find("EndScoreLabel").GetComponent<UILabel>().text);
 			Assert.Equal("Time 0:00", GameObject.Find("EndTimeLabel").GetComponent<UILabel>().text);
+
+			// A worse replay keeps the mission's best star and Mission12 open.
+			TestHost.Click("EndRestartButton");
+			Engine.Run(1f);
+			Go();
+			EndFromPause();
+			Assert.False(Active("EndStar1"));
+			Assert.Equal(1, GameRoot.Game.missions[0].starCount);
+			Assert.True(Active("NextMissionButton"));
 
 			TestHost.Click("NextMissionButton");
 			Engine.Run(1f);
