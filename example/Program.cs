@@ -1,7 +1,6 @@
 // The host's part: starts the player at level 0, runs frames and turns typed commands into a player's input.
 using System;
 using System.Globalization;
-using System.IO;
 using UnityEngine;
 
 namespace Example
@@ -18,17 +17,17 @@ namespace Example
 			string line;
 			while ((line = Console.ReadLine()) != null)
 			{
-				if (!Run(line, Console.Out)) return;
+				if (!Run(line)) return;
 			}
 			Engine.Quit();
 		}
 
 		/// <summary>Runs one typed command; false once the player quits.</summary>
-		public static bool Run(string line, TextWriter output)
+		static bool Run(string line)
 		{
 			var words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0) return true;
-			output.WriteLine("> " + line.Trim());
+			Console.WriteLine("> " + line.Trim());
 			try
 			{
 				switch (words[0])
@@ -41,16 +40,16 @@ namespace Example
 					case "button": Input.SetButton(words[1], words[2] == "down"); Engine.Step(); break;
 					case "mouse": Input.SetMousePosition(new Vector3(Number(words[1]), Number(words[2]), 0)); Engine.Step(); break;
 					case "wait": Engine.Run(Number(words[1])); break;
-					case "screen": ScreenPrinter.Print(output); break;
+					case "screen": ScreenPrinter.Print(Console.Out); break;
 					case "pause": Engine.Pause(true); Engine.Step(); break;
 					case "resume": Engine.Pause(false); Engine.Step(); break;
 					case "quit": Engine.Quit(); return false;
-					default: output.WriteLine(Help); break;
+					default: Console.WriteLine(Help); break;
 				}
 			}
 			catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
 			{
-				output.WriteLine(Help);
+				Console.WriteLine(Help);
 			}
 			return true;
 		}

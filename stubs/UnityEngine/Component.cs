@@ -88,7 +88,7 @@ namespace UnityEngine
 		{
 			var co = new Coroutine(this, routine);
 			coroutines.Add(co);
-			Engine.Advance(co, false);
+			Engine.Advance(co);
 			return co;
 		}
 

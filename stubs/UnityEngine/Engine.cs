@@ -246,7 +246,7 @@ namespace UnityEngine
 			Debug.LogError(ex.GetType().Name + ": " + ex.Message + "\n" + ex.StackTrace);
 		}
 
-		internal static void Advance(Coroutine co, bool fixedPhase)
+		internal static void Advance(Coroutine co)
 		{
 			co.lastFrame = frameCount;
 			co.resumeAt = -1f;
@@ -306,7 +306,7 @@ namespace UnityEngine
 				Physics.Simulate();
 				foreach (var mb in Behaviours())
 					foreach (var co in mb.coroutines.ToArray())
-						if (co.waitFixed && !co.done) Advance(co, true);
+						if (co.waitFixed && !co.done) Advance(co);
 			}
 			Time.deltaTime = frameDelta;
 			Broadcast("Update");
@@ -316,7 +316,7 @@ namespace UnityEngine
 					if (co.done || co.waitFixed || co.lastFrame == frameCount) continue;
 					if (co.waitingOn != null && !co.waitingOn.done) continue;
 					if (co.resumeAt >= 0 && Time.time < co.resumeAt) continue;
-					Advance(co, false);
+					Advance(co);
 				}
 			Broadcast("LateUpdate");
 			EndOfFrame();

@@ -18,14 +18,14 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 
-		public GameObject(string name) : this(name, Engine.CurrentOwner(), false) { }
+		public GameObject(string name) : this(name, Engine.CurrentOwner()) { }
 
 		public GameObject(string name, params Type[] components) : this(name)
 		{
 			foreach (var t in components) AddComponent(t);
 		}
 
-		internal GameObject(string name, int scene, bool raw)
+		internal GameObject(string name, int scene)
 		{
 			this.name = name;
 			this.scene = scene;

@@ -100,7 +100,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
 		{
-			var go = new GameObject(src.name, src.prefabOnly ? Engine.CurrentOwner() : src.scene, true);
+			var go = new GameObject(src.name, src.prefabOnly ? Engine.CurrentOwner() : src.scene);
 			go.tag = src.tag;
 			go.layer = src.layer;
 			go.activeSelfRaw = src.activeSelf;

@@ -1,5 +1,5 @@
-// Stand-in for the ad network's Android handler: the ad service is not rebuilt here; this keeps the setup it was
-// given and logs each ad it would show, as LeaderboardHandlerDummy does for the leaderboards.
+// Stand-in for the ad network's Android handler: the ad service is not rebuilt here; this logs each
+// ad it would show, as LeaderboardHandlerDummy does for the leaderboards.
 #region Imports
 
 using UnityEngine;
@@ -10,11 +10,8 @@ namespace Scripts.Ads
 {
     public class AdHandlerAndroid : IAdHandler
     {
-        private AdSetupInfo m_Info;
-
         public void Initialize(AdSetupInfo info)
         {
-            m_Info = info;
             Debug.Log("AdHandlerAndroid > Initialize()");
         }
 
