@@ -89,7 +89,8 @@ namespace Example
 			pad.steerLeft = Build.Button("SteerLeftButton", t);
 			pad.steerRight = Build.Button("SteerRightButton", t);
 			onFootUI = new[] { joystick.gameObject, pad.fireButton.gameObject, pad.jumpButton.gameObject };
-			vehicleUI = new[] { pad.gasButton.gameObject, pad.breakButton.gameObject, pad.steerLeft.gameObject, pad.steerRight.gameObject };
+			var leave = Build.Button("LeaveVehicleButton", t, state, "ResetPlayerState");
+			vehicleUI = new[] { pad.gasButton.gameObject, pad.breakButton.gameObject, pad.steerLeft.gameObject, pad.steerRight.gameObject, leave.gameObject };
 			foreach (var go in vehicleUI) go.SetActive(false);
 		}
 

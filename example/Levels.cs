@@ -95,7 +95,7 @@ namespace Example
 				Mission(t, GameManager.MissionKeys.Mission11, GameManager.MissionKeys.None, "Snack run", 30,
 					Task(ScoringObjectType.Food, 1), Task(ScoringObjectType.Barrel, 1), Task(ScoringObjectType.Zombie, 1)),
 				Mission(t, GameManager.MissionKeys.Mission12, GameManager.MissionKeys.Mission11, "Joy ride", 20,
-					Task(ScoringObjectType.Buggy, 1)),
+					Task(ScoringObjectType.Buggy, 2)),
 				Mission(t, GameManager.MissionKeys.Mission13, GameManager.MissionKeys.Mission12, "Canister hunt", 40,
 					Task(ScoringObjectType.Zombie, 3)),
 			};

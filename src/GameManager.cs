@@ -700,6 +700,7 @@ public class GameManager : MonoBehaviour
 
 	public void RestartGame()
 	{
+		this.gameStarted = false;
 		this.gamePaused = false;
 		Time.timeScale = 1f;
 
@@ -713,9 +714,11 @@ public class GameManager : MonoBehaviour
 
 	public void ResetGame()
 	{
+		this.gameStarted = false;
 		this.gamePaused = false;
 		Time.timeScale = 1f;
 
+		this.currentMission.ClearMission();
 		this.defaultSpawnPool.DespawnAll();
 
 		// Scene 1 is loaded as the return point of a reset.
@@ -902,7 +905,9 @@ public class GameManager : MonoBehaviour
 
 	public void ResetProgress()
 	{
+		this.xp = 0;
 		PlayerPrefsExt.SetInt(PlayerPrefsExt.PrefKeys.XP, 0);
+		UpdateLevel();
 		// Resets to the single default Nothing entry, matching the start value.
 		this.playerAbilities = new PlayerAbilities[1];
         PlayerPrefsExt.SetEnumArray<PlayerAbilities>(PlayerPrefsExt.PrefKeys.Abilities, this.playerAbilities);

@@ -18,7 +18,7 @@ public class MinimapMarker : MonoBehaviour {
 			Task task = GameRoot.Game.currentMission.GetNextTask();
 			if(task != null)
 			{
-				ScoringObjectTask scoringObjectTask = task.GetComponent<ScoringObjectTask>();
+				ScoringObjectTask scoringObjectTask = task as ScoringObjectTask;
 				ScoringObject scoringObject = GetComponent<ScoringObject>();
 				// The target matches by object type, not by instance, so every object of that type
 				// gets a marker.

@@ -18,14 +18,24 @@ public class ReplaceByRagdoll : MonoBehaviour
 	{
 		// Resets the flag so a pooled or reactivated object can be replaced again.
 		alreadyReplaced = false;
+
+		DestroyableObject obj = GetComponent<DestroyableObject>();
+		if (obj != null)
+		{
+			obj.onObjectDestroyed += HandleonDeath;
+		}
 	}
 	
 	void OnDisable()
 	{
-	
+		DestroyableObject obj = GetComponent<DestroyableObject>();
+		if (obj != null)
+		{
+			obj.onObjectDestroyed -= HandleonDeath;
+		}
 	}
 	
-	void HandleonDeath (GameObject target)
+	void HandleonDeath (DestroyableObject obj, GameObject source)
 	{
 		ReplaceNow(Vector3.up);
 	}

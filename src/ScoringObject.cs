@@ -73,7 +73,7 @@ public class ScoringObject : MonoBehaviour {
 	}
 
 	void OnTriggerEnter(Collider other) {
-		if (!activateOnTouch) {
+		if (!activateOnTouch || activateByPlayerAction) {
 			return;
 		}
 
@@ -81,7 +81,7 @@ public class ScoringObject : MonoBehaviour {
 	}
 
 	void OnCollisionEnter(Collision collision) {
-		if (!activateOnTouch) {
+		if (!activateOnTouch || activateByPlayerAction) {
 			return;
 		}
 

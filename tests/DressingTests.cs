@@ -239,6 +239,8 @@ namespace Game.Tests
 		{
 			TestHost.Boot();
 			GameRoot.Game.SelectMission(GameManager.MissionKeys.Mission11);
+			// With the food done, the barrel task (on the same object as the food task) is next.
+			GameRoot.Game.currentMission.tasks[0].UpdateProgress(1);
 			MinimapMarker Marker(ScoringObjectType type, bool filter)
 			{
 				var go = Off(type.ToString());
@@ -253,9 +255,9 @@ namespace Game.Tests
 			var barrel = Marker(ScoringObjectType.Barrel, true);
 			var plain = Marker(ScoringObjectType.Barrel, false);
 			Engine.Step();
-			Assert.Equal(4, food.GetComponent<NJGMapItem>().type);
-			Assert.Null(barrel.GetComponent<NJGMapItem>());
-			Assert.False(barrel.enabled);
+			Assert.Equal(4, barrel.GetComponent<NJGMapItem>().type);
+			Assert.Null(food.GetComponent<NJGMapItem>());
+			Assert.False(food.enabled);
 			Assert.NotNull(plain.GetComponent<NJGMapItem>());
 			TestHost.NoExceptions();
 		}

@@ -427,8 +427,6 @@ namespace Game.Tests
 				a.unlockingStoreItem = Canister;
 				a.trialStoreItem = Trial;
 				a.gameObject.AddComponent<BoxCollider>().isTrigger = true;
-				// Set as a scene sets it: the activator's own Start sets it after ScoringObject.OnEnable has read it.
-				a.GetComponent<ScoringObject>().activateByPlayerAction = true;
 				a.GetComponent<ScoringObject>().objectType = ScoringObjectType.Buggy;
 				a.GetComponent<ScoringObject>().oneTimeActivation = false;
 			});

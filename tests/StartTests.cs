@@ -35,6 +35,8 @@ namespace Game.Tests
 		public void MenuScreensSettingsAndServicesAnswerTheirButtons()
 		{
 			TestHost.Boot();
+			PlayerPrefsExt.SetInt(PlayerPrefsExt.PrefKeys.XP, 12);
+			TestHost.Boot(keepPrefs: true);
 			TestHost.Click("PlayButton");
 			Engine.Run(0.5f);
 			Assert.True(Active("EpisodeSelect") && !Active("TitleScreen"));
@@ -61,10 +63,10 @@ namespace Game.Tests
 			Assert.Equal("False", PlayerPrefs.GetString("Music"));
 
 			GameRoot.Game.missions[0].SaveScore(25);
-			PlayerPrefsExt.SetInt(PlayerPrefsExt.PrefKeys.XP, 12);
 			TestHost.Click("ResetProgressButton");
 			Assert.Equal(-1, GameRoot.Game.missions[0].score);
 			Assert.Equal(0, PlayerPrefsExt.GetInt(PlayerPrefsExt.PrefKeys.XP, -1));
+			Assert.True(GameRoot.Game.xp == 0 && GameRoot.Game.level == 0);
 			TestHost.Click("RestoreButton");
 			Engine.Run(0.1f);
 			Assert.True(TestHost.Logged("StoreHelper > requesting products"));
@@ -164,6 +166,31 @@ namespace Game.Tests
 				Assert.True(Active("HUD") && Active("Controls") && !Active("PauseScreen"));
 				Assert.False(state.minimap.worldMap.isVisible);
 			}
+			TestHost.NoExceptions();
+		}
+
+		[Fact]
+		public void LeavingFromThePauseMenuEndsNothingAndTheNextStartCountsEachHitOnce()
+		{
+			TestHost.StartMission(GameManager.MissionKeys.Mission13);
+			TestHost.Click("PauseButton");
+			TestHost.Click("PauseRestartButton");
+			Engine.Run(130f);
+			Go();
+			TestHost.Click("PauseButton");
+			TestHost.Click("PauseMenuButton");
+			Engine.Run(130f);
+			Assert.Equal(1, Application.loadedLevel);
+			Assert.False(TestHost.Logged("EndGame with result"));
+			Assert.Equal(5f, GameRoot.Game.energy);
+			Assert.Equal(-1, GameRoot.Game.missions[2].score);
+
+			TestHost.Click("StartButton");
+			GameRoot.Game.SelectMission(GameManager.MissionKeys.Mission13);
+			Engine.Run(1f);
+			Go();
+			GameRoot.Game.HitScoringObject(GameObject.Find("HordeZombie1").GetComponent<ScoringObject>());
+			Assert.Equal(1, GameRoot.Game.currentMission.tasks[0].progress);
 			TestHost.NoExceptions();
 		}
 

@@ -12,8 +12,6 @@ namespace Game.Tests
 		public void WalkingIntoTheBuggyDrivesItWithTheButtonsAndLeavingPutsThePlayerBeside()
 		{
 			var player = TestHost.StartMission(GameManager.MissionKeys.Mission12);
-			// Two rides needed, so the game goes on while driving.
-			GameRoot.Game.currentMission.tasks[0].amount = 2;
 			var buggy = GameObject.Find("Buggy");
 			var car = buggy.GetComponent<CarControl>();
 			TestHost.Joystick(0f, 1f);
@@ -25,7 +23,9 @@ namespace Game.Tests
 			Assert.True(player.rigidbody.isKinematic && !buggy.rigidbody.isKinematic && car.enabled);
 			Assert.True(Active("BuggyDriver") && Active("GasButton") && !Active("JoystickBack"));
 			Assert.Same(buggy.transform, GameState.instance.goatCamera.target);
+			// Mission12 wants two rides, so the game goes on while driving.
 			Assert.Equal(1, GameRoot.Game.currentMission.tasks[0].progress);
+			Assert.False(GameRoot.Game.gameEnded);
 
 			var start = buggy.transform.position;
 			UIInput.Press(GameObject.Find("GasButton"), true);
@@ -39,7 +39,7 @@ namespace Game.Tests
 			UIInput.Press(GameObject.Find("GasButton"), false);
 			UIInput.Press(GameObject.Find("SteerRightButton"), false);
 
-			GameState.instance.ResetPlayerState();
+			TestHost.Click("LeaveVehicleButton");
 			Engine.Run(0.5f);
 			Assert.True(player.gameObject.activeSelf && player.transform.parent == null && !player.rigidbody.isKinematic);
 			Assert.Equal(buggy.transform.position.x - 10f, player.transform.position.x, 1);

@@ -61,7 +61,7 @@ namespace Game.Tests
 			gun.projectilePrefab = Engine.Prefab("Bolt", go =>
 			{
 				go.AddComponent<Rigidbody>().useGravity = false;
-				Build.Box<SphereCollider>(go, Vector3.one * 0.5f);
+				go.AddComponent<SphereCollider>();
 				var p = go.AddComponent<ProjectileBase>();
 				p.flySpeed = 10f;
 				p.damage = 1;
@@ -69,7 +69,7 @@ namespace Game.Tests
 			}).GetComponent<ProjectileBase>();
 			gun.cooldown = 0.5f;
 			gun.launchPoints = new[] { Build.Obj("Muzzle", gun.transform, new Vector3(0f, 0f, 0.5f)).transform };
-			var target = Crate("Crate", new Vector3(105f, 1f, 60f)).AddComponent<DestroyableObject>();
+			var target = Crate("Crate", new Vector3(104.3f, 1f, 60f)).AddComponent<DestroyableObject>();
 			target.hp = 2f;
 			int deaths = 0;
 			target.onObjectDestroyed += (d, s) => deaths++;
@@ -186,6 +186,18 @@ namespace Game.Tests
 			Assert.Equal("Figure (Instance)", copy.renderer.sharedMaterial.name);
 			Assert.Equal(new Vector3(102f, 0.5f, 18f), copy.transform.position);
 			Assert.Equal(150f, copy.rigidbody.velocity.magnitude, 1);
+
+			// Killed, a destroyable one swaps for its ragdoll pushed up, once.
+			var dummy = Crate("Dummy", new Vector3(90f, 0.5f, 18f));
+			var life = dummy.AddComponent<DestroyableObject>();
+			var dies = dummy.AddComponent<ReplaceByRagdoll>();
+			dies.sourceRenderer = dummy.renderer;
+			dies.ragdoll = replace.ragdoll;
+			life.ApplyDamage(1f, player.gameObject);
+			Engine.Step();
+			Assert.True(dummy == null);
+			var fallen = Object.FindObjectsOfType<Rigidbody>().Where(b => b.name == "FigureRagdoll(Clone)" && b.transform.position.x < 95f);
+			Assert.True(fallen.Single().velocity.y > 140f);
 			TestHost.NoExceptions();
 		}
 

@@ -117,14 +117,14 @@ namespace UnityEngine
 			return found;
 		}
 
-		/// <summary>Colliders on a layer in the mask whose bounds reach into the sphere.</summary>
+		/// <summary>Colliders on a layer in the mask whose bounds reach into or touch the sphere.</summary>
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
 		{
 			var list = new List<Collider>();
 			foreach (var c in LiveColliders())
 			{
 				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-				if ((c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius) list.Add(c);
+				if ((c.bounds.ClosestPoint(position) - position).magnitude <= radius + Eps) list.Add(c);
 			}
 			return list.ToArray();
 		}
