@@ -29,6 +29,7 @@ public class DebugHUD: MonoBehaviour
 		if( _output == null) {
 			Debug.LogError("DebugHUD > GuiText component not found");
 			gameObject.SetActive(false);
+			return;
 		}
 		
 		// silent removes the HUD before _instance is set, so every Log call becomes a no-op.

@@ -228,7 +228,7 @@ public class KangarooController : MonoBehaviour
 			RaycastHit hit;
 			// The sweep only runs in the air; when it hits, the step is skipped entirely rather
 			// than shortened.
-			if (sweepTest && !IsOnGround() && rigidbody.SweepTest(transform.forward, out hit, testDistance))
+			if (sweepTest && !IsOnGround() && rigidbody.SweepTest(transform.forward * Mathf.Sign(testDistance), out hit, Mathf.Abs(testDistance)))
 			{	
 			}
 			else
@@ -239,18 +239,17 @@ public class KangarooController : MonoBehaviour
 			}
 			
 			// While the Kangaroo was moving, we set it's feet to be slippery.
-			feetCollider.sharedMaterial.dynamicFriction = 0.4f;
-			// The physic material is shared, so these values change every collider that uses the
-			// same material.
-			feetCollider.sharedMaterial.staticFriction = 20.0f;
+			feetCollider.material.dynamicFriction = 0.4f;
+			// The feet use their own copy of the physic material, so other colliders keep theirs.
+			feetCollider.material.staticFriction = 20.0f;
 		}
 		else
 		{
 			// Otherwise the feet should be sticky to both kill dynamic and static friction,
 			// so the grind is not affected.
-			feetCollider.sharedMaterial.dynamicFriction = 10000.0f;
+			feetCollider.material.dynamicFriction = 10000.0f;
 			// Very high friction keeps the standing kangaroo from sliding.
-			feetCollider.sharedMaterial.staticFriction = 10000.0f;
+			feetCollider.material.staticFriction = 10000.0f;
 		}
 		
 		// Big jump for Boing!!

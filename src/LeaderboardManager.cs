@@ -46,6 +46,8 @@ public class LeaderboardManager : MonoBehaviour {
 			string mapTypeString = System.Enum.GetName(typeof(GameManager.MapType), mapType);
 			PlayerPrefs.SetInt(mapTypeString + "_score", -1);
 			PlayerPrefs.SetInt(mapTypeString + "_rank", -1);
+			score = -1;
+			rank = -1;
 		}
     }
 

@@ -52,8 +52,8 @@ public class PurchasePopup : MenuPanel {
 		}
 				
 		productListFail.SetActive(false);
-		// This also clears the progress indicator that was just enabled while loading.
-		productListProgress.SetActive(false);
+		// The progress indicator stays on only while the product list is still loading.
+		productListProgress.SetActive(!GameRoot.Store.productListReady);
 		
 		// Virtual items are marked as free.
 		freeMarker.SetActive(item.isVirtual);
@@ -67,6 +67,7 @@ public class PurchasePopup : MenuPanel {
 	}
 	
 	void HandleonProductListReady () {
+		productListProgress.SetActive(false);
 		purchaseButton.isEnabled = true;
 	}
 	

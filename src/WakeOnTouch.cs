@@ -41,7 +41,7 @@ public class WakeOnTouch : MonoBehaviour {
 			foreach (var body in activateChildren) {
 				// suppress errors
 				if (body == null) {
-					return;
+					continue;
 				}
 
 				// wake

@@ -177,15 +177,15 @@ namespace Game.Tests
 			var player = TestHost.StartMission();
 			var cam = GameState.instance.goatCamera;
 			var t = player.transform;
-			// Smooth, the camera trails behind the walking player at its set offset, then catches up; at once it uses the offset scaled by the player's size.
+			// Smooth or at once, the camera keeps its offset scaled by the player's size; smooth, it trails behind the walking player, then catches up.
+			var offset = cam.positionOffset * t.localScale.y;
 			TestHost.Joystick(0f, 1f);
 			Engine.Run(1f);
-			float lag = Vector3.Distance(cam.transform.position, t.position + cam.positionOffset);
+			float lag = Vector3.Distance(cam.transform.position, t.position + offset);
 			Assert.InRange(lag, 0.3f, 3f);
 			TestHost.Joystick(0f, 0f);
 			Engine.Run(3f);
-			Assert.True(Vector3.Distance(cam.transform.position, t.position + cam.positionOffset) < lag * 0.2f);
-			var offset = cam.positionOffset * t.localScale.y;
+			Assert.True(Vector3.Distance(cam.transform.position, t.position + offset) < lag * 0.2f);
 
 			cam.smoothCamera = false;
 			t.position += Vector3.right * 5f;

@@ -15,6 +15,27 @@ namespace UnityEngine
 	{
 		public bool isTrigger { get; set; }
 		public PhysicMaterial sharedMaterial { get; set; }
+		PhysicMaterial ownMaterial;
+
+		/// <summary>The collider's own copy of its shared material, made on first use and then shared no more.</summary>
+		public PhysicMaterial material
+		{
+			get
+			{
+				if (ownMaterial == null || !ReferenceEquals(ownMaterial, sharedMaterial))
+				{
+					var source = sharedMaterial;
+					ownMaterial = new PhysicMaterial((source != null ? source.name : "Default") + " (Instance)");
+					if (source != null)
+					{
+						ownMaterial.dynamicFriction = source.dynamicFriction;
+						ownMaterial.staticFriction = source.staticFriction;
+					}
+					sharedMaterial = ownMaterial;
+				}
+				return ownMaterial;
+			}
+		}
 
 		public Rigidbody attachedRigidbody { get { return gameObject.GetComponentInParent<Rigidbody>(); } }
 
