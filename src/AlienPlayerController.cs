@@ -105,6 +105,23 @@ public class AlienPlayerController : MonoBehaviour
 		DoIdle();
 	}
 
+	/// <summary>
+	/// Adds back the handlers OnDisable removed; the first time it runs before Start, which adds them.
+	/// </summary>
+	void OnEnable()
+	{
+		if (player != null)
+		{
+			player.onFire += OnActionFire;
+			player.onJump += OnActionJump;
+			
+			if (GameRoot.instance != null)
+			{
+				GameRoot.Game.onGameEnd += HandleonGameEnd;
+			}
+		}
+	}
+
 	void HandleonGameEnd (int finalScore, int earnedScore, GameManager.EndGameType endGameType)
 	{
 		DisableAllListeners();
@@ -182,9 +199,9 @@ public class AlienPlayerController : MonoBehaviour
 			if (animationDef.loopSound)
 			{
 				AudioClip loopSound = animationDef.sounds[0];
-				// Starts the loop only when nothing is playing, so a one-shot clip already on the
-				// source is not cut off.
-				if (audio.clip != loopSound && !audio.isPlaying)
+				// Starts the loop when nothing is playing or another loop is, so a one-shot clip
+				// already on the source is not cut off and the same loop is not restarted.
+				if (!audio.isPlaying || (audio.loop && audio.clip != loopSound))
 				{
 					audio.clip = loopSound;
 					audio.loop = true;
@@ -282,6 +299,7 @@ public class AlienPlayerController : MonoBehaviour
 
 	void DoWalk(float speedIncrease = 0)
 	{
+		bool wasWalking = pattern == BehaviourPattern.Walk;
 		pattern = BehaviourPattern.Walk;
 		
 		StateAnimation animation = GetStateAnimation(BehaviourPattern.Walk);
@@ -309,7 +327,11 @@ public class AlienPlayerController : MonoBehaviour
 			return;
 		}
 		
-		PlayAnimationSound(animation);
+		// Runs every physics step, so a one-shot sound plays only when the walk starts.
+		if (!wasWalking || animation.loopSound)
+		{
+			PlayAnimationSound(animation);
+		}
 	}
 	
 	void DoLand()

@@ -82,6 +82,16 @@ public class AlienPlayerSounds : MonoBehaviour {
 
 	}
 
+	void OnEnable()
+	{
+		// Player is set by Start, so this re-adds only what OnDisable removed.
+		if (player != null)
+		{
+			player.onPlayerHealed += HandleonPlayerHealed;
+			player.onPlayerReloaded += HandleonPlayerReloaded;
+		}
+	}
+
 	void OnDisable()
 	{
 		player.onPlayerHealed -= HandleonPlayerHealed;

@@ -35,11 +35,13 @@ public class ScoringObjectActivator : MonoBehaviour {
 					continue;
 				}
 
-				activeObject = collider.transform.GetComponent<ScoringObject>();
+				var scoringObject = collider.transform.GetComponent<ScoringObject>();
 
-				if (activeObject.activated) {
-					 activeObject = null;
+				if (scoringObject.activated) {
+					continue;
 				}
+
+				activeObject = scoringObject;
 			}
 		}
 	}

@@ -34,6 +34,12 @@ namespace Game.Tests
 
 			// Facing a pickup in reach, fire activates it instead of attacking; elsewhere it swings the weapon.
 			player.transform.rotation = Quaternion.identity;
+			// An already used pickup found after the canister does not hide the canister.
+			var used = new GameObject("UsedPickup");
+			used.layer = Example.Build.PickupLayer;
+			used.AddComponent<SphereCollider>();
+			used.transform.position = new Vector3(100f, 0.5f, 50.5f);
+			used.AddComponent<ScoringObject>().activated = true;
 			player.transform.position = new Vector3(100f, 0f, 48.5f);
 			Engine.Run(0.1f);
 			TestHost.Tap("FireButton");
@@ -116,6 +122,10 @@ namespace Game.Tests
 			alien.animations[1].loopSound = true;
 			alien.animations[1].speed = 4f;
 			alien.animations[5].sounds = new[] { Example.Build.Clip("AlienSlash") };
+			var whoosh = Example.Build.Clip("AlienWhoosh");
+			alien.animations[2].sounds = new[] { Example.Build.Clip("AlienJumpLoop") };
+			alien.animations[2].loopSound = alien.animations[3].loopSound = true;
+			alien.animations[3].sounds = new[] { whoosh };
 
 			// Slow input picks the first walk clip, full input the second; the step sound loops.
 			VirtualInput.SetAxis(VirtualInput.Axis.Vertical, 0.5f);
@@ -136,6 +146,12 @@ namespace Game.Tests
 			Assert.True(anim.IsPlaying("slash") && TestHost.Logged("plays AlienSlash"));
 			Engine.Run(0.5f);
 			Assert.Equal(AlienPlayerController.BehaviourPattern.Idle, alien.pattern);
+			// Disabled and enabled again, it still takes fire.
+			alien.enabled = false;
+			alien.enabled = true;
+			Press(VirtualInput.Button.Fire);
+			Assert.Equal(AlienPlayerController.BehaviourPattern.Attack, alien.pattern);
+			Engine.Run(0.5f);
 
 			// The jump lifts it off the ground, it falls in the air and lands; no jump starts in the air.
 			Press(VirtualInput.Button.Jump);
@@ -143,12 +159,22 @@ namespace Game.Tests
 			Engine.Run(0.5f);
 			Assert.Equal(AlienPlayerController.BehaviourPattern.InAir, alien.pattern);
 			Assert.True(go.transform.position.y > 1f && anim.IsPlaying("fall"));
+			// The jump's loop gives way to the fall's loop.
+			Assert.True(go.audio.clip == whoosh && go.audio.isPlaying);
 			Press(VirtualInput.Button.Jump);
 			Assert.Equal(AlienPlayerController.BehaviourPattern.InAir, alien.pattern);
 			Engine.Run(2f);
 			Assert.True(TestHost.Logged("AlienStep") && anim.IsPlaying("idle"));
 			Assert.Equal(AlienPlayerController.BehaviourPattern.Idle, alien.pattern);
 			Assert.Equal(0f, go.transform.position.y, 2);
+
+			// A step sound that does not loop plays once per walk, not every physics step.
+			alien.animations[1].loopSound = false;
+			VirtualInput.SetAxis(VirtualInput.Axis.Vertical, 0.5f);
+			Engine.Run(0.5f);
+			VirtualInput.SetAxis(VirtualInput.Axis.Vertical, 0f);
+			Engine.Run(0.2f);
+			Assert.Single(Debug.Lines.FindAll(l => l.Contains("One shot audio plays AlienStep")));
 
 			GameRoot.Game.LockControls();
 			Press(VirtualInput.Button.Fire);
