@@ -29,7 +29,7 @@ public class AmbientSound : MonoBehaviour {
 			{
 				UpdateSoundClip ();
 			}
-			else if(time>=morningTime)
+			else if(time<=morningTime)
 			{
 				UpdateSoundClip ();
 			}
@@ -37,7 +37,7 @@ public class AmbientSound : MonoBehaviour {
 		}
 		else
 		{
-			if(time<=eveningTime || time>=morningTime)
+			if(time>morningTime && time<eveningTime)
 			{
 				UpdateSoundClip ();
 			}

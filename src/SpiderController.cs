@@ -16,11 +16,12 @@ public class SpiderController : MonoBehaviour
 
 	void Start () 
 	{
-		// The object is destroyed at end of frame, so the line below still runs.
+		// The object is destroyed at end of frame, so return before the points are read.
 		if(walkPoints.Length < 2)
 		{
 			Debug.LogWarning("SpiderController > need at least 2 points to play");
 			MonoBehaviour.Destroy(gameObject);
+			return;
 		}
 		
 		targetPoint = walkPoints[targetPointIndex];
@@ -50,8 +51,8 @@ public class SpiderController : MonoBehaviour
 		else
 		{
 			transform.position += transform.forward * walkSpeed * Time.deltaTime;
-			// The arrival radius is one fixed step, e.g. 5 × 0.02 = 0.1 units.
-			if(Vector3.Distance(transform.position, targetPoint.position) < walkSpeed * Time.fixedDeltaTime)
+			// The arrival radius is this frame's step, so a long frame cannot step past the point.
+			if(Vector3.Distance(transform.position, targetPoint.position) < walkSpeed * Time.deltaTime)
 			{
 				targetPointIndex++;
 				if(targetPointIndex >= walkPoints.Length)

@@ -200,6 +200,19 @@ namespace Game.Tests
 			Engine.Step();
 			Assert.True(lone == null);
 			Assert.True(TestHost.Logged("SpiderController > need at least 2 points to play"));
+
+			// At 20 frames a second each step (0.25) is longer than a fixed step's walk; the spider still reaches A and heads on to B.
+			var slow = Off("SlowSpider", new Vector3(0, 0, -0.125f));
+			slow.AddComponent<Rigidbody>().isKinematic = true;
+			var slowSpider = slow.AddComponent<SpiderController>();
+			slowSpider.walkPoints = new[] { a, b };
+			slowSpider.turnSpeed = 900f;
+			slow.SetActive(true);
+			Engine.FrameStep = 0.05f;
+			Engine.Run(0.6f);
+			Engine.FrameStep = 0.02f;
+			Assert.True(Vector3.Angle(slow.transform.forward, b.position - slow.transform.position) < 0.1f);
+			Assert.True(slow.transform.position.x > 0.1f);
 			TestHost.NoExceptions();
 		}
 
@@ -314,6 +327,13 @@ namespace Game.Tests
 			Assert.Same(ambient.daySound, GameRoot.Sound.audio.clip);
 			Assert.True(GameRoot.Sound.audio.isPlaying);
 			Assert.Equal(1, Played("SoundManager plays Birds"));
+			// The track is started once for the day and again only when night comes.
+			Engine.Run(3.5f);
+			Assert.Single(Debug.Lines.FindAll(l => l.StartsWith("Sound > play music Birds")));
+			Engine.Run(0.5f);
+			Assert.InRange(sky.time, 0.7f, 0.72f);
+			Assert.Same(ambient.nightSound, GameRoot.Sound.audio.clip);
+			Assert.Equal(2, Debug.Lines.FindAll(l => l.StartsWith("Sound > play music Crickets")).Count);
 			TestHost.NoExceptions();
 		}
 

@@ -105,6 +105,21 @@ namespace Game.Tests
 			Assert.Equal(new Vector3(1.875f, 0, 0.125f), (Vector3)smooth.Value[1]);
 			Assert.Equal(new Vector3(3.25f, 0, 0.75f), (Vector3)smooth.Value[2]);
 			Assert.Equal(new Vector3(4, 0, 4), (Vector3)smooth.Value[4]);
+			// Bezier: 2^2 samples per segment on a curve through the corner that bends off the straight line.
+			runner.Run(new SmoothPath { vectorPath = path, storePath = smooth, type = Pathfinding.SimpleSmoothModifier.SmoothType.Bezier });
+			Assert.Equal(9, smooth.Value.Count);
+			Assert.Equal(new Vector3(4, 0, 0), (Vector3)smooth.Value[4]);
+			Assert.True(((Vector3)smooth.Value[2]).z < -0.1f);
+			// Offset simple: the corner is cut into two points the set offset along its segments.
+			var offsetSmooth = new SmoothPath { vectorPath = path, storePath = smooth, type = Pathfinding.SimpleSmoothModifier.SmoothType.OffsetSimple, iterations = new IntParameter(1), offset = new FloatParameter(1f) };
+			runner.Run(offsetSmooth);
+			Assert.Equal(new List<object> { Vector3.zero, new Vector3(3, 0, 0), new Vector3(4, 0, 1), new Vector3(4, 0, 4) }, smooth.Value);
+			offsetSmooth.offset.Value = 0.5f;
+			runner.Run(offsetSmooth);
+			Assert.Equal(new Vector3(3.5f, 0, 0), (Vector3)smooth.Value[1]);
+			// The modifier's helper objects are gone by the end of the frame.
+			Engine.Step();
+			Assert.True(GameObject.Find("Smooth Path") == null);
 			path.Value[1] = "corner";
 			Assert.Throws<System.InvalidCastException>(() => runner.Run(new SmoothPath { vectorPath = path, storePath = smooth }));
 

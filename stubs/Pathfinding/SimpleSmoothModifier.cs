@@ -21,6 +21,7 @@ namespace Pathfinding
 		public float strength = 0.5f;
 		public int subdivisions = 2;
 		public float bezierTangentLength = 0.4f;
+		public float offset = 0.2f;
 
 		/// <summary>
 		/// Subdivides the path (segments no longer than maxSegmentLength when uniformLength, else each segment
@@ -59,6 +60,77 @@ namespace Pathfinding
 				}
 			}
 			return points;
+		}
+
+		/// <summary>
+		/// Makes each segment a cubic curve whose end tangents run along the direction between the
+		/// neighbouring points, bezierTangentLength times the segment long, sampled 2^subdivisions times.
+		/// </summary>
+		public List<Vector3> SmoothBezier(List<Vector3> path)
+		{
+			if (path.Count < 2) return new List<Vector3>(path);
+
+			var points = new List<Vector3>();
+			int parts = 1 << Mathf.Clamp(subdivisions, 0, 10);
+			for (int i = 0; i < path.Count - 1; i++)
+			{
+				Vector3 a = path[i], b = path[i + 1];
+				float len = Vector3.Distance(a, b) * bezierTangentLength;
+				Vector3 ta = (b - path[Mathf.Max(i - 1, 0)]).normalized * len;
+				Vector3 tb = (path[Mathf.Min(i + 2, path.Count - 1)] - a).normalized * len;
+				for (int k = 0; k < parts; k++) points.Add(Cubic(a, a + ta, b - tb, b, (float)k / parts));
+			}
+			points.Add(path[path.Count - 1]);
+			return points;
+		}
+
+		/// <summary>
+		/// iterations times cuts every inner corner: it is replaced by two points offset along its two
+		/// segments (at most half of each). The two ends stay where they are.
+		/// </summary>
+		public List<Vector3> SmoothOffsetSimple(List<Vector3> path)
+		{
+			var points = new List<Vector3>(path);
+			for (int it = 0; it < iterations && points.Count > 2; it++)
+			{
+				var prev = points.ToArray();
+				points.Clear();
+				points.Add(prev[0]);
+				for (int i = 1; i < prev.Length - 1; i++)
+				{
+					points.Add(Vector3.MoveTowards(prev[i], (prev[i] + prev[i - 1]) * 0.5f, offset));
+					points.Add(Vector3.MoveTowards(prev[i], (prev[i] + prev[i + 1]) * 0.5f, offset));
+				}
+				points.Add(prev[prev.Length - 1]);
+			}
+			return points;
+		}
+
+		/// <summary>
+		/// A curve through every point (each tangent a sixth of the span between its neighbours), every segment
+		/// cut into pieces about maxSegmentLength long.
+		/// </summary>
+		public List<Vector3> CurvedNonuniform(List<Vector3> path)
+		{
+			if (path.Count < 2) return new List<Vector3>(path);
+
+			var points = new List<Vector3>();
+			for (int i = 0; i < path.Count - 1; i++)
+			{
+				Vector3 a = path[i], b = path[i + 1];
+				Vector3 ta = (b - path[Mathf.Max(i - 1, 0)]) / 6f;
+				Vector3 tb = (path[Mathf.Min(i + 2, path.Count - 1)] - a) / 6f;
+				int parts = maxSegmentLength > 0f ? Mathf.Max(1, Mathf.RoundToInt(Vector3.Distance(a, b) / maxSegmentLength)) : 1;
+				for (int k = 0; k < parts; k++) points.Add(Cubic(a, a + ta, b - tb, b, (float)k / parts));
+			}
+			points.Add(path[path.Count - 1]);
+			return points;
+		}
+
+		static Vector3 Cubic(Vector3 a, Vector3 ca, Vector3 cb, Vector3 b, float t)
+		{
+			float u = 1f - t;
+			return a * (u * u * u) + ca * (3f * u * u * t) + cb * (3f * u * t * t) + b * (t * t * t);
 		}
 	}
 }

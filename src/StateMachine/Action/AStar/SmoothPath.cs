@@ -74,8 +74,8 @@ namespace StateMachine.Action.AStar
 
 		public override void OnEnter()
 		{
-			// The modifier is a component, so it needs a GameObject to sit on; here it only serves
-			// the SmoothSimple call.
+			// The modifier is a component, so it needs a GameObject to sit on; it is destroyed once
+			// the smoothed path is stored.
 			var go = new GameObject("Smooth Path");
 			var mod = go.AddComponent<SimpleSmoothModifier>();
 			mod.smoothType = type;
@@ -85,12 +85,21 @@ namespace StateMachine.Action.AStar
 			mod.strength = strength.Value;
 			mod.subdivisions = subdivisions.Value;
 			mod.bezierTangentLength = bezierTangentLength.Value;
+			mod.offset = offset.Value;
 
 			// Elements are unboxed to Vector3, so an element of any other type throws
 			// InvalidCastException.
 			List<Vector3> vectorList = vectorPath.Value.ConvertAll<Vector3>(x => (Vector3)x);
+			switch (type)
+			{
+			case SimpleSmoothModifier.SmoothType.Bezier: vectorList = mod.SmoothBezier(vectorList); break;
+			case SimpleSmoothModifier.SmoothType.OffsetSimple: vectorList = mod.SmoothOffsetSimple(vectorList); break;
+			case SimpleSmoothModifier.SmoothType.CurvedNonuniform: vectorList = mod.CurvedNonuniform(vectorList); break;
+			default: vectorList = mod.SmoothSimple(vectorList); break;
+			}
 			// Results are boxed back to object to fit the list parameter.
-			storePath.Value = mod.SmoothSimple(vectorList).ConvertAll<object>(c => c);
+			storePath.Value = vectorList.ConvertAll<object>(c => c);
+			Object.Destroy(go);
 		}
 	}
 }
