@@ -110,7 +110,7 @@ public class XPBall : MonoBehaviour
 				
 				// Inside the range, low drag lets the ball speed toward the player; outside it,
 				// drag of 10 nearly stops it.
-				if(sqDistaceToPlayer <= maxPlayerDistance) {
+				if(sqDistaceToPlayer <= maxPlayerDistance * maxPlayerDistance) {
 					rigidbody.AddForce( (playerCenter - transform.position).normalized * attractForce, ForceMode.Acceleration);
 					rigidbody.drag = 0.5f;
 				} else {

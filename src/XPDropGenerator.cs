@@ -30,7 +30,7 @@ public class XPDropGenerator : MonoBehaviour {
 
 	void HandleonObjectHit (DestroyableObject obj, GameObject source)
 	{
-		dropPoint = scoringObject.position;
+		dropPoint = (scoringObject != null) ? scoringObject.position : transform.position;
 		xpLeft += Random.Range(xpMin, xpMax);
 	}
 

@@ -187,7 +187,7 @@ public class ZombieAI : MonoBehaviour {
 	IEnumerator ApplyDamageLater(float delay) {
 		yield return new WaitForSeconds(delay);
 		
-		if (GameRoot.instance != null) {
+		if (GameRoot.instance != null && pattern != BehaviourPattern.Death) {
 			// simple distance check
 			if (Vector3.Distance(trackingTransform.position, transform.position) <= attackDistance) {
 				// apply damage by type

@@ -127,8 +127,11 @@ public class ZombieSpawner : MonoBehaviour {
 		for (int i = 0; i < spawnTotal; i++) {
 			var zombie = zombies[i];
 			
-			// if zombie fell for chance, check it for despawning relative to spawning center
-			if (Random.value < despawnProbability) {
+			// a zombie destroyed elsewhere (e.g. killed) is always removed
+			if (zombie == null) {
+				despawnTargets.Add(zombie);
+			} else if (Random.value < despawnProbability) {
+				// if zombie fell for chance, check it for despawning relative to spawning center
 				// find distance to only zombies, that are out of despawn radius
 				if (Vector3.Distance(pos, zombie.transform.position) >= despawnDistance) {
 					
@@ -149,7 +152,7 @@ public class ZombieSpawner : MonoBehaviour {
 		// remove it from zombie list
 		zombies.Remove(zombie);
 		
-		if (despawnEffect != null) {
+		if (despawnEffect != null && zombie != null) {
 			// create despawn effect
 			Instantiate(despawnEffect, zombie.transform.position + Vector3.up, Quaternion.identity);
 		}

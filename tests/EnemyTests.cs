@@ -87,6 +87,15 @@ namespace Game.Tests
 				Assert.InRange(Vector3.Distance(z.transform.position, spawner.transform.position), 40f, 60f);
 				Assert.Equal(0f, z.transform.position.y, 3);
 			}
+			// One killed elsewhere leaves the count, sinks nowhere, and is replaced.
+			Object.Destroy(zombies[0]);
+			for (int i = 0; i < 20; i++)
+			{
+				Engine.Run(0.1f);
+				Assert.Empty(Named("ZombieSink(Clone)"));
+			}
+			zombies = Zombies();
+			Assert.Equal(3, zombies.Length);
 			var spots = zombies.Select(z => z.transform.position + Vector3.up).ToArray();
 			spawner.despawnDistance = 30f;
 			Engine.Run(1f);

@@ -49,6 +49,21 @@ namespace Game.Tests
 			Engine.Run(3.5f);
 			Assert.All(balls, b => Assert.False(b.gameObject.activeSelf || Pool.IsSpawned(b.transform)));
 			Assert.Equal(2 + balls.Length, GameRoot.Game.score);
+
+			// A crate with a child collider loses one point's damage; with no scoring it still drops XP,
+			// and a live ball 20 units away is drawn to the player.
+			var crate = Crate("Crate", weapon.transform.position);
+			Build.Box<BoxCollider>(Build.Obj("Lid", crate.transform, Vector3.zero), Vector3.one);
+			var destroyable = crate.AddComponent<DestroyableObject>();
+			destroyable.hp = 5f;
+			crate.AddComponent<XPDropGenerator>().xpMin = 1;
+			weapon.Attack();
+			Engine.Run(0.25f);
+			Assert.Equal(4f, destroyable.hp);
+			var ball = Object.FindObjectsOfType<XPBall>().Single(b => b.gameObject.activeSelf);
+			ball.transform.position = player.transform.position + new Vector3(20f, 0.5f, 0f);
+			Engine.Run(1.1f);
+			Assert.Equal(0.5f, ball.rigidbody.drag);
 			TestHost.NoExceptions();
 		}
 

@@ -56,14 +56,16 @@ namespace brisaVik.Weapons {
 				return;
 			}
 			
+			System.Collections.Generic.List<DestroyableObject> hit = new System.Collections.Generic.List<DestroyableObject>();
 			foreach (Collider c in cs) {
 				DestroyableObject destroyable = c.GetComponent<DestroyableObject>();
 				if (destroyable == null) {
 					destroyable = c.GetComponentInParent<DestroyableObject>();
 				}
-				if (destroyable == null) {
+				if (destroyable == null || hit.Contains(destroyable)) {
 					continue;
 				}
+				hit.Add(destroyable);
 		
 				// Damage is truncated to int, so 2.9 deals 2.
 				destroyable.ApplyDamage((int)point.damage, weaponOwner);
@@ -76,7 +78,7 @@ namespace brisaVik.Weapons {
 		void OnDrawGizmos() {
 			Color[] colors = new Color[] {Color.red, Color.grey, Color.blue, Color.yellow, Color.cyan};
 			int maxPoints = this.attacks.Length;
-			maxPoints = Mathf.Min(maxPoints, (colors.Length-1));
+			maxPoints = Mathf.Min(maxPoints, colors.Length);
 			for(int i = 0; i < maxPoints; i++) {
 				Gizmos.color = colors[i];
 				Gizmos.DrawWireSphere(this.transform.position, this.attacks[i].distance);	
