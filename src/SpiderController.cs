@@ -16,11 +16,12 @@ public class SpiderController : MonoBehaviour
 
 	void Start () 
 	{
-		// The object is destroyed at end of frame, so return before the points are read.
+		// The object is destroyed at end of frame, so stop Update and return before the points are read.
 		if(walkPoints.Length < 2)
 		{
 			Debug.LogWarning("SpiderController > need at least 2 points to play");
 			MonoBehaviour.Destroy(gameObject);
+			enabled = false;
 			return;
 		}
 		

@@ -136,6 +136,10 @@ namespace Game.Tests
 			Assert.True(TestHost.Logged("Waves plays Horn"));
 			Assert.Equal(8, Zombies().Length);
 			Assert.Equal("Wave #2", info.waveCaption.text);
+			// A wave whose zombies are all killed and gone ends before its time runs out.
+			foreach (var zombie in Zombies()) Object.Destroy(zombie);
+			Engine.Run(0.6f);
+			Assert.Equal("Prepare for wave", info.waveCaption.text);
 			TestHost.NoExceptions();
 		}
 
