@@ -24,6 +24,11 @@ public class BindPrefInt : MonoBehaviour
 		UpdateText();
 	}
 	
+	void OnDestroy () 
+	{
+		PlayerPrefsExt.onPrefChanged -= HandleonPrefChanged;
+	}
+	
 	void HandleonPrefChanged (PlayerPrefsExt.PrefKeys key, string newValue)
 	{
 		if(key == bindedKey) 

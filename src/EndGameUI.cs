@@ -85,8 +85,8 @@ public class EndGameUI : MonoBehaviour {
 				
 				animationStartTime = Time.realtimeSinceStartup;
 				// Points per second. For example, a score of 900 gives 300 per second, so 300 gems
-				// drain in the first second.
-				scorePerSecond = totalScore / ScoreAnimationLength;
+				// drain in the first second. A zero score has nothing to count, so its rate is infinite.
+				scorePerSecond = totalScore == 0 ? float.PositiveInfinity : totalScore / ScoreAnimationLength;
 				
 				break;
 			default:
@@ -150,7 +150,7 @@ public class EndGameUI : MonoBehaviour {
 			float delay = gems / scorePerSecond;
 			
 			if (animationLength == 0f) {
-				return "0";
+				return "0:00";
 			}
 			
 			timePassed = Mathf.Min(1f, (timePassed - delay) / animationLength);

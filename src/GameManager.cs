@@ -988,17 +988,18 @@ public class GameManager : MonoBehaviour
 		// add restored energy
 		float secondsPassed = (secondsSinceEpochNow - lastTime) * (1f / 60f);
 
-		// Notifies only when offline refill crosses 1 energy.
-		if (this.energy < 1f && this.energy + secondsPassed >= 1f)
+		float oldEnergy = this.energy;
+		this.energy += secondsPassed;
+		this.energy = Mathf.Min(this.energyTotal, this.energy);
+
+		// Notifies only when offline refill crosses 1 energy, once the energy holds the refill.
+		if (oldEnergy < 1f && oldEnergy + secondsPassed >= 1f)
 		{
 			if (this.onCanPlayChanged != null)
 			{
 				this.onCanPlayChanged();
 			}
 		}
-
-		this.energy += secondsPassed;
-		this.energy = Mathf.Min(this.energyTotal, this.energy);
 
 		Debug.Log("GameManager > restored " + secondsPassed.ToString("F2") + " energy, new: " + this.energy);
 	}

@@ -25,6 +25,8 @@ public class MissionButton : MonoBehaviour {
 	}
 	
 	public void Refresh(Mission mission) {
+		// Dropped first so at most one handler stays, and none while locked.
+		GameRoot.Game.onCanPlayChanged -= HandleOnCanPlayChanged;
 		this.linkedMission = mission;
 		// The key is taken from the mission so a later OnClick selects the mission that is shown.
 		this.missionKey = this.linkedMission.missionKey;
@@ -36,8 +38,7 @@ public class MissionButton : MonoBehaviour {
 			return;
 		}
 
-		// Subscribes on each Refresh, so repeated refreshes while enabled add duplicate handlers
-		// until OnDisable.
+		// The only handler until the next Refresh or OnDisable.
 		GameRoot.Game.onCanPlayChanged += HandleOnCanPlayChanged;
 		UnlockedState();
 	}

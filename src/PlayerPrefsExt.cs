@@ -147,7 +147,8 @@ public class PlayerPrefsExt
         var stringValue = string.Empty;
         if (values.TryGetValue(key, out stringValue))
         {
-            var stringArray = stringValue.Split(ArraySeparator);
+            // An empty array is saved as an empty string, which reads back as no elements.
+            var stringArray = stringValue == string.Empty ? new string[0] : stringValue.Split(ArraySeparator);
             var arrayLength = stringArray.Length;
             var array = new T[arrayLength];
 
@@ -166,7 +167,8 @@ public class PlayerPrefsExt
 		var stringValue = string.Empty;
 		if (values.TryGetValue(key, out stringValue))
 		{
-			var stringArray = stringValue.Split(ArraySeparator);
+			// An empty array is saved as an empty string, which reads back as no elements.
+			var stringArray = stringValue == string.Empty ? new string[0] : stringValue.Split(ArraySeparator);
 			var arrayLength = stringArray.Length;
 			var array = new T[arrayLength];
 			

@@ -44,10 +44,16 @@ public class TouchJoystick : MonoBehaviour
 	{
 		if (thumbDrag)
 		{
-			// A touch ID out of range of the current touches falls back to the mouse position;
-			// NGUI uses negative IDs for the mouse.
-			Vector2 screenPos = (touchID < 0 || touchID >= Input.touchCount)
-				? (Vector2)Input.mousePosition : Input.GetTouch(touchID).position;
+			// The touch whose finger ID is the pressing touch's ID drives the thumb; with none (NGUI
+			// uses negative IDs for the mouse) the mouse position is used.
+			Vector2 screenPos = (Vector2)Input.mousePosition;
+			for (int i = 0; i < Input.touchCount; i++)
+			{
+				if (Input.GetTouch(i).fingerId == touchID)
+				{
+					screenPos = Input.GetTouch(i).position;
+				}
+			}
 			Vector3 position = GetRelativeMousePosition(screenPos);
 
 			// Keep the thumb inside the joystick circle

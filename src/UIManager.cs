@@ -20,7 +20,7 @@ public class UIManager : MonoBehaviour {
 	{
 		if(purchasePopup != null)
 		{
-			NGUITools.Destroy(purchasePopup);
+			NGUITools.Destroy(purchasePopup.gameObject);
 			purchasePopup = null;
 		}
 	}

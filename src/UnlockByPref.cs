@@ -34,9 +34,10 @@ public class UnlockByPref : MonoBehaviour
 
 	private void OnEnable()
 	{
-		// Only registered while enabled, so pref changes made while disabled are not seen until
-		// Start runs or another matching change arrives.
+		// Only registered while enabled, so the state is recomputed here to take in pref changes
+		// made while disabled.
 		PlayerPrefsExt.onPrefChanged += HandleonPrefChanged;
+		UpdateState();
 	}
 
 	private void OnDisable()
@@ -54,8 +55,7 @@ public class UnlockByPref : MonoBehaviour
 
 	private void Start()
 	{
-		// The first evaluation happens in Start rather than OnEnable, so on re-enable the state is
-		// not recomputed.
+		// Evaluated again once every object has woken and been enabled.
 		UpdateState();
 	}
 

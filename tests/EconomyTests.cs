@@ -89,6 +89,9 @@ namespace Game.Tests
 			Assert.False(Enabled("BuyEnergyButton"));
 			Engine.Run(300f);
 			Assert.Null(menu.rechargeTimer);
+			GameObject.Find("Mission11Button").GetComponent<MissionButton>().Refresh(GameRoot.Game.FindMissionWithKey(GameManager.MissionKeys.Mission12));
+			DrainEnergy();
+			Assert.True(Shown("Mission11Lock"));
 			TestHost.NoExceptions();
 		}
 
@@ -225,6 +228,13 @@ namespace Game.Tests
 			Engine.Step();
 			Assert.Equal(5f, GameRoot.Game.energy);
 			Assert.False(popup.gameObject.activeSelf);
+
+			GameRoot.UI.PurchaseWithPopup(Energy);
+			GameRoot.UI.Clear();
+			Engine.Step();
+			Assert.False(Shown("PopupProductLabel"));
+			GameRoot.UI.PurchaseWithPopup(Energy);
+			Assert.Single(UnityEngine.Object.FindObjectsOfType<UILabel>(), l => l.name == "PopupProductLabel");
 			TestHost.NoExceptions();
 		}
 

@@ -120,12 +120,15 @@ namespace Game.Tests
 			for (int i = 0; i < 5; i++) game.ConsumeEnergy();
 			int changes = 0;
 			game.onCanPlayChanged += () => changes++;
+			float seen = 0f;
+			game.onCanPlayChanged += () => seen = game.energy;
 
 			Engine.Pause(true);
 			AwayFor(90);
 			Engine.Pause(false);
 			Assert.InRange(game.energy, 1.5f, 1.52f);
 			Assert.Equal(1, changes);
+			Assert.True(seen >= 1f);
 
 			game.ConsumeEnergy();
 			Engine.Quit();

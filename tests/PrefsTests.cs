@@ -25,6 +25,8 @@ namespace Game.Tests
 			PlayerPrefsExt.Set(Key.Achievement20, 12.5);
 			PlayerPrefsExt.SetEnumArray(Key.Abilities, new[] { GameManager.PlayerAbilities.Nothing, GameManager.PlayerAbilities.Canister3 });
 			PlayerPrefsExt.SetEnumArray(Key.Achievement21, new[] { 3, 1, 4 });
+			PlayerPrefsExt.SetEnumArray(Key.Achievement23, new GameManager.PlayerAbilities[0]);
+			PlayerPrefsExt.SetEnumArray(Key.Achievement24, new int[0]);
 
 			ReloadPrefsFile();
 
@@ -36,6 +38,8 @@ namespace Game.Tests
 			Assert.Equal(new[] { GameManager.PlayerAbilities.Nothing, GameManager.PlayerAbilities.Canister3 },
 				PlayerPrefsExt.GetEnumArray<GameManager.PlayerAbilities>(Key.Abilities));
 			Assert.Equal(new[] { 3, 1, 4 }, PlayerPrefsExt.GetArray<int>(Key.Achievement21));
+			Assert.Empty(PlayerPrefsExt.GetEnumArray<GameManager.PlayerAbilities>(Key.Achievement23));
+			Assert.Empty(PlayerPrefsExt.GetArray<int>(Key.Achievement24));
 			// A value that no longer parses gives the default instead of failing.
 			PlayerPrefsExt.Set(Key.Achievement22, "not a bool");
 			Assert.True(PlayerPrefsExt.GetBool(Key.Achievement22, true));

@@ -29,6 +29,11 @@ namespace Game.Tests
 			Assert.StartsWith("Next energy in 00:", Text("RechargeLabel"));
 			PlayerPrefsExt.SetInt(PlayerPrefsExt.PrefKeys.XP, 7);
 			Assert.Equal("XP 7", Text("XPLabel"));
+			var xp = GameObject.Find("XPLabel").GetComponent<UILabel>();
+			Object.Destroy(xp.gameObject);
+			Engine.Step();
+			PlayerPrefsExt.SetInt(PlayerPrefsExt.PrefKeys.XP, 8);
+			Assert.Equal("XP 7", xp.text);
 			TestHost.NoExceptions();
 		}
 
@@ -56,6 +61,27 @@ namespace Game.Tests
 			go.GetComponent<BindValueToProgressBar>().source = new PropertyReference(GameRoot.Game, "level");
 			Engine.Step();
 			Assert.IsType<System.InvalidCastException>(Engine.Exceptions[0]);
+		}
+
+		[Fact]
+		public void UnlockByPrefLocksBelowItsThresholdAndCatchesUpOnEnable()
+		{
+			TestHost.Boot();
+			var go = Off("Unlockable");
+			var unlock = go.AddComponent<UnlockByPref>();
+			unlock.prefKey = PlayerPrefsExt.PrefKeys.XP;
+			unlock.minUnlockValue = 5;
+			unlock.showWhenLocked = new[] { new GameObject("LockIcon") };
+			unlock.showWhenUnlocked = new GameObject[0];
+			go.SetActive(true);
+			Engine.Step();
+			Assert.True(unlock.locked);
+			go.SetActive(false);
+			PlayerPrefsExt.SetInt(PlayerPrefsExt.PrefKeys.XP, 5);
+			go.SetActive(true);
+			Assert.False(unlock.locked);
+			Assert.False(unlock.showWhenLocked[0].activeSelf);
+			TestHost.NoExceptions();
 		}
 
 		[Fact]
@@ -348,6 +374,9 @@ namespace Game.Tests
 			Assert.Equal("900 0 0:00", Counters());
 			Assert.Equal(3, end.starAnimator.GetInteger("star count"));
 			Assert.True(end.nextEpisodeButton.activeSelf);
+			end.ShowResult(GameManager.EndGameType.Die, 0, 0, 90f);
+			Engine.Run(1f);
+			Assert.Equal("0 0 0:00", Counters());
 
 			end.ShowResult(GameManager.EndGameType.TimeOut, 900, 300, 90f);
 			Assert.Equal("Time out!", end.resultLabel.text);

@@ -16,6 +16,7 @@ namespace UnityEngine
 	/// <summary>One finger on the screen.</summary>
 	public struct Touch
 	{
+		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 	}
 
