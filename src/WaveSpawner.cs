@@ -40,9 +40,6 @@ public class WaveSpawner : ZombieSpawner {
 			lastWaveTime = Time.time;
 		}
 
-		// zombies killed and destroyed since the last check leave the wave
-		spawnTotal -= zombies.RemoveAll(zombie => zombie == null);
-
 		// check if wave timeout is here
 		if (waveSpawned) {
 			// still alive? check for timeout

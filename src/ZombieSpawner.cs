@@ -58,6 +58,9 @@ public class ZombieSpawner : MonoBehaviour {
 		if (Time.time - lastCheckTime > checkFrequency) {
 			lastCheckTime = Time.time;
 
+			// zombies killed and destroyed elsewhere leave the count
+			spawnTotal -= zombies.RemoveAll(zombie => zombie == null);
+
 			Process();
 		}
 	}
@@ -127,11 +130,8 @@ public class ZombieSpawner : MonoBehaviour {
 		for (int i = 0; i < spawnTotal; i++) {
 			var zombie = zombies[i];
 			
-			// a zombie destroyed elsewhere (e.g. killed) is always removed
-			if (zombie == null) {
-				despawnTargets.Add(zombie);
-			} else if (Random.value < despawnProbability) {
-				// if zombie fell for chance, check it for despawning relative to spawning center
+			// if zombie fell for chance, check it for despawning relative to spawning center
+			if (Random.value < despawnProbability) {
 				// find distance to only zombies, that are out of despawn radius
 				if (Vector3.Distance(pos, zombie.transform.position) >= despawnDistance) {
 					
@@ -152,7 +152,7 @@ public class ZombieSpawner : MonoBehaviour {
 		// remove it from zombie list
 		zombies.Remove(zombie);
 		
-		if (despawnEffect != null && zombie != null) {
+		if (despawnEffect != null) {
 			// create despawn effect
 			Instantiate(despawnEffect, zombie.transform.position + Vector3.up, Quaternion.identity);
 		}
