@@ -136,11 +136,12 @@ public class GoatCamera : MonoBehaviour
         {
             Vector3 newTargetPosition = target.position;
             
-            Vector3 smoothedPositionOffset = positionOffset * targetScaleFactor * target.localScale.y;
+            Vector3 positionOffsetScaled = positionOffset * targetScaleFactor * target.localScale.y;
+            Vector3 smoothedPositionOffset = positionOffsetScaled;
 			// The offset grows with the target's speed: offset plus offset scaled per axis by
 			// velocityFactor times speed.
 			smoothedPositionOffset.Scale(velocityFactor * velocity);
-			smoothedPositionOffset += positionOffset * targetScaleFactor * target.localScale.y;
+			smoothedPositionOffset += positionOffsetScaled;
             
             Vector3 newCameraPosition = target.position + (lockLookAngle ? Quaternion.identity : target.rotation) * Quaternion.Euler(angleOffset.y * cameraTouchTurnRatio.y, angleOffset.x * cameraTouchTurnRatio.x, 0.0f) * smoothedPositionOffset;
             transform.position = Vector3.Slerp(transform.position, newCameraPosition, Time.smoothDeltaTime * followSmoothing);

@@ -66,23 +66,7 @@ namespace Pathfinding
 		/// Makes each segment a cubic curve whose end tangents run along the direction between the
 		/// neighbouring points, bezierTangentLength times the segment long, sampled 2^subdivisions times.
 		/// </summary>
-		public List<Vector3> SmoothBezier(List<Vector3> path)
-		{
-			if (path.Count < 2) return new List<Vector3>(path);
-
-			var points = new List<Vector3>();
-			int parts = 1 << Mathf.Clamp(subdivisions, 0, 10);
-			for (int i = 0; i < path.Count - 1; i++)
-			{
-				Vector3 a = path[i], b = path[i + 1];
-				float len = Vector3.Distance(a, b) * bezierTangentLength;
-				Vector3 ta = (b - path[Mathf.Max(i - 1, 0)]).normalized * len;
-				Vector3 tb = (path[Mathf.Min(i + 2, path.Count - 1)] - a).normalized * len;
-				for (int k = 0; k < parts; k++) points.Add(Cubic(a, a + ta, b - tb, b, (float)k / parts));
-			}
-			points.Add(path[path.Count - 1]);
-			return points;
-		}
+		public List<Vector3> SmoothBezier(List<Vector3> path) { return Curve(path, true); }
 
 		/// <summary>
 		/// iterations times cuts every inner corner: it is replaced by two points offset along its two
@@ -110,7 +94,10 @@ namespace Pathfinding
 		/// A curve through every point (each tangent a sixth of the span between its neighbours), every segment
 		/// cut into pieces about maxSegmentLength long.
 		/// </summary>
-		public List<Vector3> CurvedNonuniform(List<Vector3> path)
+		public List<Vector3> CurvedNonuniform(List<Vector3> path) { return Curve(path, false); }
+
+		/// <summary>Each segment as a cubic curve, with SmoothBezier's tangents and samples or CurvedNonuniform's.</summary>
+		List<Vector3> Curve(List<Vector3> path, bool bezier)
 		{
 			if (path.Count < 2) return new List<Vector3>(path);
 
@@ -118,9 +105,13 @@ namespace Pathfinding
 			for (int i = 0; i < path.Count - 1; i++)
 			{
 				Vector3 a = path[i], b = path[i + 1];
-				Vector3 ta = (b - path[Mathf.Max(i - 1, 0)]) / 6f;
-				Vector3 tb = (path[Mathf.Min(i + 2, path.Count - 1)] - a) / 6f;
-				int parts = maxSegmentLength > 0f ? Mathf.Max(1, Mathf.RoundToInt(Vector3.Distance(a, b) / maxSegmentLength)) : 1;
+				Vector3 spanA = b - path[Mathf.Max(i - 1, 0)];
+				Vector3 spanB = path[Mathf.Min(i + 2, path.Count - 1)] - a;
+				float len = Vector3.Distance(a, b);
+				Vector3 ta = bezier ? spanA.normalized * (len * bezierTangentLength) : spanA / 6f;
+				Vector3 tb = bezier ? spanB.normalized * (len * bezierTangentLength) : spanB / 6f;
+				int parts = bezier ? 1 << Mathf.Clamp(subdivisions, 0, 10)
+					: maxSegmentLength > 0f ? Mathf.Max(1, Mathf.RoundToInt(len / maxSegmentLength)) : 1;
 				for (int k = 0; k < parts; k++) points.Add(Cubic(a, a + ta, b - tb, b, (float)k / parts));
 			}
 			points.Add(path[path.Count - 1]);
