@@ -69,7 +69,7 @@ public class AlienPlayerSounds : MonoBehaviour {
 			}
 		}
 
-		if(isIdle && Time.time-lastIdleTime>=15.0f)
+		if(isIdle && Time.time-lastIdleTime>=Config.IdleTimeSound)
 		{
 			audio.PlayOneShot(idle15);
 			lastIdleTime = Time.time;

@@ -84,12 +84,12 @@ public class DestroyableObject : MonoBehaviour
         {
             // Player and vehicle impacts deal three times the relative speed; other bodies deal 1x
             // and only above 0.1.
-            ApplyDamage(collision.relativeVelocity.magnitude * 3, collision.gameObject);
+            ApplyDamage(collision.relativeVelocity.magnitude * Config.PlayerDamagePower, collision.gameObject);
             GameRoot.Sound.GenerateSoundForCollider(collider, origin, true);
         }
-        else if ((collision.relativeVelocity.magnitude * 1f) > 0.1f)
+        else if ((collision.relativeVelocity.magnitude * Config.NaturalDamagePower) > 0.1f)
         {
-            ApplyDamage(collision.relativeVelocity.magnitude * 1f, collision.gameObject);
+            ApplyDamage(collision.relativeVelocity.magnitude * Config.NaturalDamagePower, collision.gameObject);
             GameRoot.Sound.GenerateSoundForCollider(collider, origin, false);
         }
     }

@@ -36,7 +36,7 @@ public class FloatInWater : MonoBehaviour
 		}
 	}
 	
-	public float waterLevel = 2.1f;
+	public float waterLevel = Config.WaterLevel;
 	public float floatHeight = 0.5f;
 
 	public Vector3 buoyancyCenterOffset = Vector3.zero;
@@ -108,8 +108,8 @@ public class FloatInWater : MonoBehaviour
 		isInWater = true;
 		
 		// Attempt at smoothing the movement while in water
-		rigidbody.drag = 1.0f;
-		rigidbody.angularDrag = 1.5f;
+		rigidbody.drag = Config.WaterDrag;
+		rigidbody.angularDrag = Config.WaterAngularDrag;
 		
 		if (onStartFloaing != null)
 		{

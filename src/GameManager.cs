@@ -154,7 +154,7 @@ public class GameManager : MonoBehaviour
 	{
 		get
 		{
-			return 5f;
+			return Config.TotalEnergy;
 		}
 
 		set
@@ -218,7 +218,7 @@ public class GameManager : MonoBehaviour
 		ProcessAbilityPurchase();
 
 		// Loading energy overwrites this value, which is used only if loading throws.
-		this.energy = 5f;
+		this.energy = Config.TotalEnergy;
 		LoadEnergyData();
 
 		UpdateLevel();
@@ -270,7 +270,7 @@ public class GameManager : MonoBehaviour
 	void Update()
 	{
 		// refill energy
-		float newEnergy = this.energy + Time.deltaTime * (1f / 60f);
+		float newEnergy = this.energy + Time.deltaTime * Config.EnergyRefillRate;
 		newEnergy = Mathf.Min(newEnergy, this.energyTotal);
 
 		// Notifies only when energy crosses 1, the point where a new mission can be played.
@@ -294,8 +294,8 @@ public class GameManager : MonoBehaviour
 		}
 
 		// advance time
-		this.elapsedTime += Time.deltaTime * 1f;
-		this.timeLeft -= Time.deltaTime * 1f;
+		this.elapsedTime += Time.deltaTime * Config.TimerSpeed;
+		this.timeLeft -= Time.deltaTime * Config.TimerSpeed;
 
 		if (this.timeLeft <= 0)
 		{
@@ -312,7 +312,7 @@ public class GameManager : MonoBehaviour
 		}
 
 		// orchish decay
-		this.player.ReduceHealth(0.025f * Time.deltaTime);
+		this.player.ReduceHealth(Config.HPBurnRate * Time.deltaTime);
 
 		if (this.player.health <= 0)
 		{
@@ -328,13 +328,13 @@ public class GameManager : MonoBehaviour
 		Debug.Log("GameManager > LoadGameLevel for mission: " + this.selectedMapType);
 
         // Scene 2 is loaded for every map type; the switch picks the same scene for the only map.
-        int mapLevel = 2;
+        int mapLevel = Config.GameLevelIndex;
 
         var selected = selectedMapType;
         switch(selected)
         {
             case MapType.Map1_Bush:
-                mapLevel = 2;
+                mapLevel = Config.GameLevelIndexMap1;
                 break;
         }
 
@@ -369,7 +369,7 @@ public class GameManager : MonoBehaviour
 			}
 		}
 
-		return 3f + extraCanisters;
+		return Config.BasePlayerHealth + extraCanisters;
 	}
 
 	public void LockControls()
@@ -389,7 +389,7 @@ public class GameManager : MonoBehaviour
 		// reset game state
 		this.elapsedTime = 0;
 		// One second limit; the timer stops at 0 and does not end the game by itself.
-		this.timeLeft = 1f;
+		this.timeLeft = Config.GameplayTimer;
 		this.gameStarted = true;
 		this.gameEnded = false;
 		this.score = 0;
@@ -476,7 +476,7 @@ public class GameManager : MonoBehaviour
 
 		// calculate points
 		int earnedScore = this.score;
-		int earnedTimeScore = Mathf.RoundToInt(this.timeLeft * 0.5f);
+		int earnedTimeScore = Mathf.RoundToInt(this.timeLeft * Config.TimerBonus);
 
 		this.score = earnedScore + earnedTimeScore;
 
@@ -722,7 +722,7 @@ public class GameManager : MonoBehaviour
 		this.defaultSpawnPool.DespawnAll();
 
 		// Scene 1 is loaded as the return point of a reset.
-		Application.LoadLevel(1);
+		Application.LoadLevel(Config.MenuLevelIndex);
 	}
 
 	public Mission FindMissionWithKey(MissionKeys missionKey)
@@ -842,7 +842,7 @@ public class GameManager : MonoBehaviour
 			}
 
 			// Seconds until the next whole point; at 2.25 energy, 0.75 is left and 45 s remain.
-			return (1f - (this.energy - Mathf.Floor(this.energy))) / (1f / 60f);
+			return (1f - (this.energy - Mathf.Floor(this.energy))) / Config.EnergyRefillRate;
 		}
 	}
 
@@ -986,7 +986,7 @@ public class GameManager : MonoBehaviour
 		Debug.Log("GameManager > loaded " + this.energy + " energy, time: " + lastTime + ", current time: " + secondsSinceEpochNow);
 
 		// add restored energy
-		float secondsPassed = (secondsSinceEpochNow - lastTime) * (1f / 60f);
+		float secondsPassed = (secondsSinceEpochNow - lastTime) * Config.EnergyRefillRate;
 
 		float oldEnergy = this.energy;
 		this.energy += secondsPassed;

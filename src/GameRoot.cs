@@ -109,7 +109,7 @@ public class GameRoot : MonoBehaviour
 		Ads.ShowStartupAds();
 		// Core has all been creaetd, so now its time to go to main menu
 		// after all that boot action
-		Application.LoadLevel(1);
+		Application.LoadLevel(Config.MenuLevelIndex);
 	}
 	
 	// Navigating between application states

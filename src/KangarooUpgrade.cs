@@ -43,10 +43,10 @@ public class KangarooUpgrade : MonoBehaviour
 		// fraction.
 		KangarooController controller = GetComponent<KangarooController>();
 		// Update the speed
-		controller.moveSpeed = minSpeed + (maxSpeed - minSpeed) * (level/50.0f);
+		controller.moveSpeed = minSpeed + (maxSpeed - minSpeed) * (level/(float)Config.MaxPlayerLevel);
 
 		// Spin with effect
-		float scale = minSize + (maxSize - minSize) * (level/50.0f);
+		float scale = minSize + (maxSize - minSize) * (level/(float)Config.MaxPlayerLevel);
 		transform.localScale = new Vector3(scale, scale, scale); 
 		if (upgradeEffectPrefab != null && withEffect)
 		{	

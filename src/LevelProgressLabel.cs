@@ -12,6 +12,6 @@ public class LevelProgressLabel : MonoBehaviour {
 		}
 		
 		// The level is always shown out of a fixed 50.
-		m_LabelComponent.text = string.Format(format, GameRoot.Game.level, 50);
+		m_LabelComponent.text = string.Format(format, GameRoot.Game.level, Config.MaxPlayerLevel);
 	}
 }

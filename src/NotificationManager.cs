@@ -42,7 +42,7 @@ public class NotificationManager : MonoBehaviour {
 			return;
 		}
 
-		var secsToRecharge = (1f - gameManager.energy) / 0.016666668f;
+		var secsToRecharge = (1f - gameManager.energy) / Config.EnergyRefillRate;
 
 		Debug.Log("NotificationManager > energy low, schedule notification in " + secsToRecharge + " secs");
 		ScheduleEnergyNotification(DateTime.Now.AddSeconds(secsToRecharge));

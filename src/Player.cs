@@ -63,7 +63,7 @@ public class Player : MonoBehaviour
 	public void Heal()
 	{
 		// Heals 10% of maxHealth truncated to a whole number, e.g. 95 heals 9.
-		Heal((int)(maxHealth * 0.1f));
+		Heal((int)(maxHealth * Config.HealPercent));
 	}
 
 	private void OnEnable()

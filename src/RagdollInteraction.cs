@@ -88,7 +88,7 @@ public class RagdollInteraction : MonoBehaviour
 			Vector3 forceDirection = (transform.position - other.transform.position).normalized;
 			// VelocityChange ignores mass: every prop gets 50 upward plus 150 away from the
 			// player.
-			Vector3 impulseForce = Vector3.up * 50 + forceDirection * 150f;
+			Vector3 impulseForce = Vector3.up * Config.RagdollOffTheGroundPower + forceDirection * Config.RagdollPushPower;
 			
 			rigidbody.AddForce(impulseForce, ForceMode.VelocityChange);
 		}

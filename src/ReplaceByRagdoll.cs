@@ -45,7 +45,7 @@ public class ReplaceByRagdoll : MonoBehaviour
 		if(alreadyReplaced) return;
 		
 		if(other.gameObject.tag == "Player" || 
-		   other.rigidbody != null && other.rigidbody.velocity.magnitude > 5f) {
+		   other.rigidbody != null && other.rigidbody.velocity.magnitude > Config.MinCollisionPowerForNonPlayerObject) {
 			ReplaceNow((transform.position - other.transform.position).normalized);
 		}
 	}

@@ -131,10 +131,10 @@ public class SoundManager : MonoBehaviour
 
     public void GenerateSoundForCollider(Collider collider, Vector3 contactPoint, bool force = false)
     {
-        if ((GameRoot.Player.position - contactPoint).sqrMagnitude > 30 * 30)
+        if ((GameRoot.Player.position - contactPoint).sqrMagnitude > Config.MaxSoundDistanceSq)
             return;
 
-        if (soundsThisFrame >= 1)
+        if (soundsThisFrame >= Config.MaxSoundsPerFrame)
             return;
 
         AudioClip clip;

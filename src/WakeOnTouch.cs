@@ -16,7 +16,7 @@ public class WakeOnTouch : MonoBehaviour {
 			return;
 		}
 
-		if (collision.gameObject.tag == "Player" || collision.relativeVelocity.magnitude > 5f) {
+		if (collision.gameObject.tag == "Player" || collision.relativeVelocity.magnitude > Config.MinCollisionPowerForNonPlayerObject) {
 			// body wake
 			rigidbody.isKinematic = false;
 			rigidbody.useGravity = true;
