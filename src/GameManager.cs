@@ -255,7 +255,7 @@ public class GameManager : MonoBehaviour
 			int delta = max - Config.LevelXP[levelCount - 2];
 
 			int lefts = (this.xp - max) / delta;
-			this.level = Mathf.FloorToInt(lefts) + levelCount;
+			this.level = lefts + levelCount;
 		}
 
 		if (this.level != oldLevel)
@@ -330,8 +330,7 @@ public class GameManager : MonoBehaviour
         // Scene 2 is loaded for every map type; the switch picks the same scene for the only map.
         int mapLevel = Config.GameLevelIndex;
 
-        var selected = selectedMapType;
-        switch(selected)
+        switch(selectedMapType)
         {
             case MapType.Map1_Bush:
                 mapLevel = Config.GameLevelIndexMap1;
@@ -791,7 +790,7 @@ public class GameManager : MonoBehaviour
 		int max = Config.LevelXP[levelInfoCount - 1];
 		int delta = max - Config.LevelXP[levelInfoCount - 2];
 
-		return max + (int)(level - levelInfoCount + 1) * delta;
+		return max + (level - levelInfoCount + 1) * delta;
 	}
 
 	public float xpPercent

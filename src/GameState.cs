@@ -256,7 +256,7 @@ public class GameState : StateBase
     void HandleonTaskProgress(Task task, int progress, int total)
     {
         Debug.Log("GameState > show progress : " + progress + "/" + total);
-        taskProgressUI.ShowProgress(task, (float)progress / (float)total);
+        taskProgressUI.ShowProgress(task, (float)progress / total);
     }
 
     void HandleonTaskComplete(Task task, int progress, int total)
@@ -482,7 +482,7 @@ public class GameState : StateBase
         Task nextTask = GameRoot.Game.currentMission.GetNextTask();
         if (nextTask != null)
         {
-            taskProgressUI.ShowNext(nextTask, (float)nextTask.progress / (float)nextTask.amount);
+            taskProgressUI.ShowNext(nextTask, (float)nextTask.progress / nextTask.amount);
         }
     }
 

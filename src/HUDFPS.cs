@@ -26,9 +26,7 @@ public class HUDFPS : MonoBehaviour
 	    if( timeleft <= 0.0 ) {
 	        // For example, 30 frames at 1/60 s each give 30 × 60 / 30 = 60 FPS.
 	        float fps = accum/frames;
-	        string format = string.Format("{0:F2} FPS",fps);
-			
-			DebugHUD.Log("FPS", format);
+			DebugHUD.Log("FPS", string.Format("{0:F2} FPS",fps));
 			
 	        timeleft = updateInterval;
 	        accum = 0.0f;

@@ -173,8 +173,7 @@ public class MenuState : StateBase
         get
         {
             // Energy is floored, e.g. 4.8 of 10 shows as "4/10".
-            string result = string.Format("{0}/{1}", Mathf.Floor(GameRoot.Game.energy).ToString("N0"), GameRoot.Game.energyTotal.ToString("N0"));
-            return result;
+            return string.Format("{0}/{1}", Mathf.Floor(GameRoot.Game.energy).ToString("N0"), GameRoot.Game.energyTotal.ToString("N0"));
         }
         set
         {

@@ -30,7 +30,7 @@ public class MissionPanel : MenuPanel {
 		}
 		
 		// Fraction of missions with at least one star; a map with no missions gives NaN.
-		float progress = ((float)completedMissions) / ((float)missionCount);
+		float progress = (float)completedMissions / missionCount;
 		
 		
 		GameManager.UnlockableItemBinding unlockable = GameRoot.Game.GetUnlockableForMap(GameRoot.Game.selectedMapType);

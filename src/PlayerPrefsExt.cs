@@ -110,8 +110,7 @@ public class PlayerPrefsExt
         {
             try
             {
-                var value = bool.Parse(stringValue);
-                return value;
+                return bool.Parse(stringValue);
             }
             catch
             {
@@ -131,8 +130,7 @@ public class PlayerPrefsExt
         var stringValue = string.Empty;
         if (values.TryGetValue(key, out stringValue))
         {
-            var value = int.Parse(stringValue);
-            return value;
+            return int.Parse(stringValue);
         }
         else
         {
@@ -188,8 +186,7 @@ public class PlayerPrefsExt
         if (values.TryGetValue(key, out stringValue))
         {
             // Parse and return
-            var value = Single.Parse(stringValue);
-            return value;
+            return Single.Parse(stringValue);
         }
         else
         {
@@ -205,8 +202,7 @@ public class PlayerPrefsExt
         if (values.TryGetValue(key, out stringValue))
         {
             // Parse and return
-            var value = Int64.Parse(stringValue);
-            return value;
+            return Int64.Parse(stringValue);
         }
         else
         {

@@ -93,7 +93,6 @@ public class TouchJoystick : MonoBehaviour
 	{
 		Camera uiCamera = NGUITools.FindCameraForLayer(gameObject.layer);
 		Vector3 worldPos = uiCamera.ScreenToWorldPoint(screenPos);
-		Vector3 localPos = back.transform.worldToLocalMatrix.MultiplyPoint3x4(worldPos);
-		return localPos;
+		return back.transform.worldToLocalMatrix.MultiplyPoint3x4(worldPos);
 	}
 }

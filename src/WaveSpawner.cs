@@ -88,7 +88,7 @@ public class WaveSpawner : ZombieSpawner {
 			if (isDelayMode) {
 				return 1f - (waveDelayTimeout + waveTimeout - (Time.time - lastWaveTime)) / waveDelayTimeout;
 			} else {
-				return 1f - (float)spawnTotal / (float)waveSize;
+				return 1f - (float)spawnTotal / waveSize;
 			}
 		}
 	}

@@ -77,8 +77,7 @@ namespace brisaVik.Weapons {
 		
 		void OnDrawGizmos() {
 			Color[] colors = new Color[] {Color.red, Color.grey, Color.blue, Color.yellow, Color.cyan};
-			int maxPoints = this.attacks.Length;
-			maxPoints = Mathf.Min(maxPoints, colors.Length);
+			int maxPoints = Mathf.Min(this.attacks.Length, colors.Length);
 			for(int i = 0; i < maxPoints; i++) {
 				Gizmos.color = colors[i];
 				Gizmos.DrawWireSphere(this.transform.position, this.attacks[i].distance);	
