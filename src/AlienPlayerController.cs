@@ -302,19 +302,19 @@ public class AlienPlayerController : MonoBehaviour
 		bool wasWalking = pattern == BehaviourPattern.Walk;
 		pattern = BehaviourPattern.Walk;
 		
-		StateAnimation animation = GetStateAnimation(BehaviourPattern.Walk);
+		StateAnimation walkAnimation = GetStateAnimation(BehaviourPattern.Walk);
 		
-		if (animation != null)
+		if (walkAnimation != null)
 		{
 			// Example: speed 1 with 3 clips gives a step of about 0.343, so an increase of 0.5
 			// selects clip 1 and 1.1 is past the last clip, which leaves the current animation
 			// playing.
-			int animationIndex = Mathf.FloorToInt(speedIncrease / (animation.speed / animation.clips.Length + 0.01f));
+			int animationIndex = Mathf.FloorToInt(speedIncrease / (walkAnimation.speed / walkAnimation.clips.Length + 0.01f));
 			DebugHUD.Log("Player > move, speed increase: " + speedIncrease + " animation: " + animationIndex);
 			
-			if (animationIndex >= 0 && animationIndex < animation.clips.Length)
+			if (animationIndex >= 0 && animationIndex < walkAnimation.clips.Length)
 			{
-				AnimationClip clip = animation.clips[animationIndex];
+				AnimationClip clip = walkAnimation.clips[animationIndex];
 				this.animation.CrossFade(clip.name, animationFading);
 			}
 			else
@@ -328,9 +328,9 @@ public class AlienPlayerController : MonoBehaviour
 		}
 		
 		// Runs every physics step, so a one-shot sound plays only when the walk starts.
-		if (!wasWalking || animation.loopSound)
+		if (!wasWalking || walkAnimation.loopSound)
 		{
-			PlayAnimationSound(animation);
+			PlayAnimationSound(walkAnimation);
 		}
 	}
 	

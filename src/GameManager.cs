@@ -254,8 +254,8 @@ public class GameManager : MonoBehaviour
 			int max = Config.LevelXP[levelCount - 1];
 			int delta = max - Config.LevelXP[levelCount - 2];
 
-			int lefts = (this.xp - max) / delta;
-			this.level = lefts + levelCount;
+			int levelsPastLast = (this.xp - max) / delta;
+			this.level = levelsPastLast + levelCount;
 		}
 
 		if (this.level != oldLevel)

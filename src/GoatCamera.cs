@@ -164,14 +164,14 @@ public class GoatCamera : MonoBehaviour
             lastVelocity = 0.0f;
         }
 
-        float abs = (target.position - lastTargetPosition).magnitude / Time.fixedDeltaTime;
+        float speed = (target.position - lastTargetPosition).magnitude / Time.fixedDeltaTime;
         
         // Averaged with the previous value to smooth out jitter in the measured speed.
-        abs = (lastVelocity + abs) / 2.0f;
+        speed = (lastVelocity + speed) / 2.0f;
 
-        lastVelocity = abs;
+        lastVelocity = speed;
         lastTargetPosition = target.position;
-        velocity = abs;
+        velocity = speed;
     }
     
     public void Lock()

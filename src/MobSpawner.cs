@@ -174,12 +174,12 @@ public class MobSpawner : MonoBehaviour
 		}
 	}
 
-	private void DrawGizmoCircle(Vector3 center, float distance, float smoothStep = 10) 
+	private void DrawGizmoCircle(Vector3 center, float distance, float angleStep = 10) 
 	{
 		// The first point is angle 0; the loop closes the circle at 360. Each point is dropped
 		// onto the ground so the circle follows the terrain.
 		Vector3 prevPoint = RaycastPoint(new Vector3(distance, 0, 0) + center);
-		for (float angle = smoothStep; angle <= 360; angle += smoothStep)
+		for (float angle = angleStep; angle <= 360; angle += angleStep)
 		{
 			Vector3 nextPoint = RaycastPoint(new Vector3(Mathf.Cos(angle * Mathf.Deg2Rad) * distance, 0, Mathf.Sin(angle * Mathf.Deg2Rad) * distance) + center);
 			Gizmos.DrawLine(prevPoint, nextPoint);

@@ -11,14 +11,14 @@ public class PurchaseEnergyButton : MonoBehaviour {
 		if (Time.time - lastTimeChecked > updateInterval) {
 			lastTimeChecked = Time.time;
 			// check energy, can disable button - energy not full when purchase scheduled	
-			bool enabled = true;
+			bool canPurchase = true;
 			
 			// Purchasing is allowed only while energy is at or below maxPurchaseEnergy.
 			if (GameRoot.Game.energy > maxPurchaseEnergy) {
-				enabled = false;
+				canPurchase = false;
 			}
 			
-			GetComponent<UIButton>().isEnabled = enabled;
+			GetComponent<UIButton>().isEnabled = canPurchase;
 		}
 	}
 }

@@ -30,12 +30,12 @@ public class ResizableHealthBar : MonoBehaviour {
 	}
 	
 	void UpdateBar() {
-		float newArea = GameRoot.Game.CalculatePlayerMaxHealth();
+		float maxHealth = GameRoot.Game.CalculatePlayerMaxHealth();
 		
-		Debug.Log("ResizableHealthBar > update with " + newArea + " hearts, total size: " + Mathf.RoundToInt(newArea * sizePerHeart) + "px"); 
+		Debug.Log("ResizableHealthBar > update with " + maxHealth + " hearts, total size: " + Mathf.RoundToInt(maxHealth * sizePerHeart) + "px"); 
 		
 		// Width is maximum health times sizePerHeart. For example, 3.5 hearts at 10 px gives 35 px
 		// past the left anchor.
-		healthBar.rightAnchor.absolute = healthBar.leftAnchor.absolute + Mathf.RoundToInt(newArea * sizePerHeart);
+		healthBar.rightAnchor.absolute = healthBar.leftAnchor.absolute + Mathf.RoundToInt(maxHealth * sizePerHeart);
 	}
 }

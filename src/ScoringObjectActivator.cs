@@ -27,15 +27,15 @@ public class ScoringObjectActivator : MonoBehaviour {
 
 		if (objects != null && (objects.Length > 0)) {
 			// найти объекты, находящиеся впереди
-			foreach (var collider in objects) {
+			foreach (var other in objects) {
 				// направление на объект
-				var direction = (collider.transform.position - pos).normalized;
+				var direction = (other.transform.position - pos).normalized;
 				
 				if (Vector3.Dot(direction, transform.forward) < activationHeading) {
 					continue;
 				}
 
-				var scoringObject = collider.transform.GetComponent<ScoringObject>();
+				var scoringObject = other.transform.GetComponent<ScoringObject>();
 
 				if (scoringObject.activated) {
 					continue;

@@ -66,11 +66,11 @@ public class SoundManager : MonoBehaviour
     void HandleonHitScoringObject(ScoringObject objectRef, int score)
     {
         // Play sound for type
-        foreach (var scoringObject in scoringObjectBinding)
+        foreach (var binding in scoringObjectBinding)
         {
-            if (scoringObject.scoringObject == objectRef.objectType)
+            if (binding.scoringObject == objectRef.objectType)
             {
-                var sounds = scoringObject.sounds;
+                var sounds = binding.sounds;
 
                 if (sounds.Length == 0)
                 {

@@ -84,10 +84,10 @@ public class ZombieAI : MonoBehaviour {
 	void Update() {
 		trackingTransform = GameRoot.Player;
 		
-		Vector3 pTransform = trackingTransform.position;
-		Vector3 direction = pTransform - transform.position;
+		Vector3 trackingPosition = trackingTransform.position;
+		Vector3 direction = trackingPosition - transform.position;
 		
-		float distance = Vector3.Distance(transform.position, pTransform);
+		float distance = Vector3.Distance(transform.position, trackingPosition);
 		
 		if (pattern == BehaviourPattern.Idle) {
 			// check if player is close enough to activate zombie
@@ -96,7 +96,7 @@ public class ZombieAI : MonoBehaviour {
 			}
 		} else if (pattern == BehaviourPattern.Attack) {
 			// rotate zombie while attacking
-			transform.LookAt(new Vector3(pTransform.x, transform.position.y, pTransform.z), Vector3.up);
+			transform.LookAt(new Vector3(trackingPosition.x, transform.position.y, trackingPosition.z), Vector3.up);
 			
 			// check if attack animation is finished
 			bool attackAnimationStillPlaying = false;
@@ -120,7 +120,7 @@ public class ZombieAI : MonoBehaviour {
 		} else if (pattern == BehaviourPattern.Follow) {
 			// move forward to position
 			transform.position = transform.position + direction.normalized * walkSpeed * Time.deltaTime;
-			transform.LookAt(new Vector3(pTransform.x, transform.position.y, pTransform.z), Vector3.up);
+			transform.LookAt(new Vector3(trackingPosition.x, transform.position.y, trackingPosition.z), Vector3.up);
 			
 			// check if zombie is near
 			if (distance <= attackDistance) {
