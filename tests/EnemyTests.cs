@@ -1,4 +1,4 @@
-// Issue 4's enemies in a started mission: the zombie, the spawners, the player's death.
+// Enemies in a started mission: the zombie, the spawners, the player's death.
 using System.Linq;
 using Example;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Issue 4's weapons and destruction in a started mission, the timers, spawners and the spawn pool.
+// Weapons and destruction in a started mission, the timers, spawners and the spawn pool.
 using System.Linq;
 using brisaVik.Weapons;
 using Example;
