@@ -93,13 +93,7 @@ public class AlienPlayerController : MonoBehaviour
 	void Start()
 	{
 		player = GetComponent<Player>();
-		player.onFire += OnActionFire;
-		player.onJump += OnActionJump;
-		
-		if (GameRoot.instance != null)
-		{
-			GameRoot.Game.onGameEnd += HandleonGameEnd;
-		}
+		EnableAllListeners();
 		
 		pattern = BehaviourPattern.Idle;
 		DoIdle();
@@ -112,13 +106,7 @@ public class AlienPlayerController : MonoBehaviour
 	{
 		if (player != null)
 		{
-			player.onFire += OnActionFire;
-			player.onJump += OnActionJump;
-			
-			if (GameRoot.instance != null)
-			{
-				GameRoot.Game.onGameEnd += HandleonGameEnd;
-			}
+			EnableAllListeners();
 		}
 	}
 
@@ -130,6 +118,16 @@ public class AlienPlayerController : MonoBehaviour
 	void OnDisable()
 	{
 		DisableAllListeners();
+	}
+	
+	void EnableAllListeners()
+	{
+		player.onFire += OnActionFire;
+		player.onJump += OnActionJump;
+		if (GameRoot.instance != null)
+		{
+			GameRoot.Game.onGameEnd += HandleonGameEnd;
+		}
 	}
 	
 	/// <summary>

@@ -137,6 +137,7 @@ public class GoatCamera : MonoBehaviour
             Vector3 newTargetPosition = target.position;
             
             Vector3 positionOffsetScaled = positionOffset * targetScaleFactor * target.localScale.y;
+            Vector3 lookAtOffsetScaled = lookAtOffset * targetScaleFactor * target.localScale.y;
             Vector3 smoothedPositionOffset = positionOffsetScaled;
 			// The offset grows with the target's speed: offset plus offset scaled per axis by
 			// velocityFactor times speed.
@@ -146,7 +147,7 @@ public class GoatCamera : MonoBehaviour
             Vector3 newCameraPosition = target.position + (lockLookAngle ? Quaternion.identity : target.rotation) * Quaternion.Euler(angleOffset.y * cameraTouchTurnRatio.y, angleOffset.x * cameraTouchTurnRatio.x, 0.0f) * smoothedPositionOffset;
             transform.position = Vector3.Slerp(transform.position, newCameraPosition, Time.smoothDeltaTime * followSmoothing);
 
-            Quaternion newCameraRotation = Quaternion.LookRotation(newTargetPosition + lookAtOffset * targetScaleFactor * target.localScale.y - transform.position);
+            Quaternion newCameraRotation = Quaternion.LookRotation(newTargetPosition + lookAtOffsetScaled - transform.position);
             transform.rotation = Quaternion.Slerp(transform.rotation, newCameraRotation, Time.smoothDeltaTime * turnSmoothing);
             
             DebugHUD.Log("GOAT", "Vel: " + velocity.ToString("F6") + ", off: " + smoothedPositionOffset.ToString("F2"));
